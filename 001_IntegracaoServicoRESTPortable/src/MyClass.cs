@@ -1,0 +1,9 @@
+namespace IntegracaoServicoRESTPortable
+{
+    public class MyClass
+    {
+        public MyClass()
+        {
+        }
+    }
+}

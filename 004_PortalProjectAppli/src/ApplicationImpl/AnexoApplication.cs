@@ -1,0 +1,75 @@
+using Newtonsoft.Json;
+using PortalProject.Appli.ApplicationInterface;
+using PortalProject.Appli.ServiceRequest;
+using PortalProject.Appli.ServiceResponse;
+using PortalProject.Appli.Utils;
+using PortalProject.Data.BancoDeDados;
+using PortalProject.Data.DadosAdapter;
+using PortalProject.Data.Generic;
+using SQLite.Net;
+using SQLite.Net.Attributes;
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace PortalProject.Appli.ApplicationImpl
+{
+    /// <summary>
+    /// Uploads a request attachment to the UniSolicitacao service.
+    /// </summary>
+    public class AnexoApplication : IAnexoApplication
+    {
+
+        /// <summary>
+        /// Callers should check Mensagem instead of expecting an exception. A non-success status
+        /// returns the default MensagemResponse, and an exception's text is placed in Mensagem.
+        /// </summary>
+        public MensagemResponse Anexar(AnexoRequest anexoRequest)
+        {
+            MensagemResponse mensagemResponse = new MensagemResponse();
+            try
+            {
+
+                // Uses the UniSolicitacao base address, not the portal address used by the other
+                // services.
+                var url = URLUtils.UrlServicoUniSolicitacao;
+                var operation = "UniSolicitacao/Anexo";
+                string username = "ws";
+                string pass = "PASSWORD_PLACEHOLDER";
+
+
+                HttpClientHandler handler = new HttpClientHandler
+                {
+                    Credentials = new NetworkCredential(username, pass),
+                    ClientCertificateOptions = ClientCertificateOption.Automatic,
+                };
+
+                HttpClient httpClient = new HttpClient(handler);
+                // Same 99,999,999-byte limit as the other service calls.
+                httpClient.MaxResponseContentBufferSize = 99999999;
+                var endpoint = new Uri(url + operation);
+                var json = JsonConvert.SerializeObject(anexoRequest);
+                // serilizar o objeto para JSON
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                // converter
+                var result = httpClient.PostAsync(endpoint, content).Result;
+                if (result.IsSuccessStatusCode)
+                {
+                    Task<string> jsonString = result.Content.ReadAsStringAsync();
+                    mensagemResponse = JsonConvert.DeserializeObject<MensagemResponse>(jsonString.Result);
+                }
+                if (mensagemResponse == null) throw new Exception("Dados Inválidos.");
+                return mensagemResponse;
+            }
+            catch (Exception ex)
+            {
+                mensagemResponse.Mensagem = ex.ToString();
+            }
+            return mensagemResponse;
+        }
+    }
+}

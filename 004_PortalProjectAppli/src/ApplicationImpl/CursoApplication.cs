@@ -1,0 +1,53 @@
+using SQLite.Net;
+using PortalProject.Data.Business;
+using PortalProject.Data.Generic;
+using PortalProject.Appli.ApplicationInterface;
+using System;
+using Xamarin.Forms;
+using PortalProject.Data.BancoDeDados;
+
+namespace PortalProject.Appli.ApplicationImpl
+{
+    public class CursoApplication : GenericRepository<Curso>, ICursoApplication
+    {
+        #region Atributos
+        SQLiteConnection sqlConnection;
+        #endregion
+
+        #region Construtor
+        public CursoApplication()
+        {
+            this.sqlConnection = DependencyService.Get<IBancoDeDados>().DbConnection();
+        }
+        #endregion
+
+        #region Métodos
+        public string SalvarAtualizar(Curso curso)
+        {
+            string msgErro = "";
+
+            try
+            {
+                var test = base.Find(x => x.CodigoCurso == curso.CodigoCurso);
+                // Unlike the attendance version there is no code check here, so only a non-null
+                // Current from the unadvanced enumerator leads to Update.
+                if (test != null && test.GetEnumerator().Current != null)
+                {
+                    base.Update(curso);
+                }
+                else
+                {
+                    base.Add(curso);
+                }
+            }
+            catch (Exception e)
+            {
+                // An empty return means the save went through.
+                msgErro = e.InnerException == null ? e.Message : e.InnerException.Message;
+            }
+
+            return msgErro;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,132 @@
+using Plugin.Settings;
+using Plugin.Settings.Abstractions;
+
+namespace PortalProject.Appli.Helpers
+{
+    /// <summary>
+    /// This is the Settings static class that can be used in your Core solution or in any
+    /// of your client applications. All settings are laid out the same exact way with getters
+    /// and setters. 
+    /// </summary>
+    public static class Settings
+    {
+        /// <summary>
+        /// Every read and write goes through the platform's persistent key-value store.
+        /// </summary>
+        private static ISettings AppSettings
+        {
+            get
+            {
+                return CrossSettings.Current;
+            }
+        }
+
+        #region Setting Constants
+
+        /// <summary>
+        /// These key strings identify values already stored on devices, so renaming one loses the
+        /// saved value.
+        /// </summary>
+        private const string TokenKey = "token";
+        private const string UsuarioKey = "usuario";
+        private const string SenhaKey = "senha";
+        private const string PrimeiroAcessoKey = "primeiroAcesso";
+        private const string SicronizarKey = "sincronizar";
+        private const string IdAplicativoKey = "IdAplicativo";
+
+        private static readonly string TokenDefault = string.Empty;
+        private static readonly string UsuarioDefault = string.Empty;
+        private static readonly string SenhaDefault = string.Empty;
+        private static readonly string PrimeiroAcessoDefault = string.Empty;
+        private static readonly string SicronizarDefault = string.Empty;
+        private static readonly int IdAplicativoDefault = 0;
+
+        #endregion
+
+
+        /// <summary>
+        /// Returns an empty string until a value has been saved.
+        /// </summary>
+        public static string Usuario
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault(UsuarioKey, UsuarioDefault);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue(UsuarioKey, value);
+            }
+        }
+
+        /// <summary>
+        /// The password is stored as plain text in the platform settings.
+        /// </summary>
+        public static string Senha
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault(SenhaKey, SenhaDefault);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue(SenhaKey, value);
+            }
+        }
+
+        public static string Token
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault(TokenKey, TokenDefault);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue(TokenKey, value);
+            }
+        }
+
+        /// <summary>
+        /// Falls back to SicronizarDefault, which is also an empty string, so the result matches
+        /// PrimeiroAcessoDefault.
+        /// </summary>
+        public static string PrimeiroAcesso
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault(PrimeiroAcessoKey, SicronizarDefault);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue(PrimeiroAcessoKey, value);
+            }
+        }
+
+        public static string Sincronizar
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault(SicronizarKey, SicronizarDefault);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue(SicronizarKey, value);
+            }
+        }
+
+        /// <summary>
+        /// Returns 0 until a value has been saved.
+        /// </summary>
+        public static int IdAplicativo
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault<int>(IdAplicativoKey, IdAplicativoDefault);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue<int>(IdAplicativoKey, value);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace PortalProject.Appli.ViewModel
+{
+    /// <summary>
+    /// Empty placeholder type.
+    /// </summary>
+    public class MPlanoDeEnsino
+    {
+
+    }
+}
