@@ -6,10 +6,8 @@ using PortalProject.Appli.Utils;
 using PortalProject.Appli.ViewModel;
 using PortalProject.Data.BancoDeDados;
 using PortalProject.Data.Business;
-using PortalProject.Data.DadosAdapter;
 using PortalProject.Data.Generic;
-using SQLite.Net;
-using SQLite.Net.Attributes;
+using SQLite;
 using System.Collections.Generic;
 using Xamarin.Forms;
 

@@ -1,4 +1,4 @@
-using SQLite.Net;
+using SQLite;
 using PortalProject.Data.Business;
 using PortalProject.Data.Generic;
 using PortalProject.Appli.ViewModel;

@@ -1,4 +1,4 @@
-using SQLite.Net;
+using SQLite;
 using PortalProject.Appli.ApplicationInterface;
 using System;
 using System.Net.Http;

@@ -22,7 +22,7 @@ namespace PortalProject.Appli.ApplicationImpl
     /// </summary>
     public class HorarioApplication : GenericRepository<Horario>, IHorarioApplication
     {
-        private SQLite.Net.SQLiteConnection sqlConnection;
+        private SQLite.SQLiteConnection sqlConnection;
         public HorarioApplication()
         {
             sqlConnection = DependencyService.Get<IBancoDeDados>().DbConnection();

@@ -14,7 +14,7 @@ namespace PortalProject.Appli.ApplicationImpl
     /// </summary>
     public class MaterialApplication : GenericRepository<Material>, IMaterialApplication
     {
-        private SQLite.Net.SQLiteConnection sqlConnection;
+        private SQLite.SQLiteConnection sqlConnection;
         public MaterialApplication()
         {
             sqlConnection = DependencyService.Get<IBancoDeDados>().DbConnection();

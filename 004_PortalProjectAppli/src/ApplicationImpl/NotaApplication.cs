@@ -15,7 +15,7 @@ using PortalProject.Data.Generic;
 using Newtonsoft.Json;
 using PortalProject.Data.BancoDeDados;
 using Xamarin.Forms;
-using SQLite.Net;
+using SQLite;
 
 
 namespace PortalProject.Appli.ApplicationImpl

@@ -4,7 +4,7 @@ using PortalProject.Data.Business;
 using PortalProject.Data.Generic;
 using System;
 using PortalProject.Data.BancoDeDados;
-using SQLite.Net;
+using SQLite;
 using Xamarin.Forms;
 
 namespace PortalProject.Appli.ApplicationImpl

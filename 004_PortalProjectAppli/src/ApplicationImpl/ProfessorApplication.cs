@@ -4,7 +4,7 @@ using PortalProject.Data.Generic;
 using System;
 using System.Linq;
 using PortalProject.Data.BancoDeDados;
-using SQLite.Net;
+using SQLite;
 using Xamarin.Forms;
 using PortalProject.Appli.ViewModel;
 

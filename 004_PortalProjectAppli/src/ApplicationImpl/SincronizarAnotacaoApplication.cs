@@ -12,7 +12,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using SQLite.Net;
+using SQLite;
 using Xamarin.Forms;
 
 namespace PortalProject.Appli.ApplicationImpl

@@ -6,7 +6,7 @@ using PortalProject.Appli.ServiceResponse;
 using PortalProject.Appli.Utils;
 using PortalProject.Data.BancoDeDados;
 using PortalProject.Data.Business;
-using SQLite.Net;
+using SQLite;
 using System;
 using System.Globalization;
 using System.Net;

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using PortalProject.Appli.ApplicationInterface;
 using PortalProject.Appli.ServiceRequest;
 using PortalProject.Appli.ServiceResponse;
-using PortalProject.Appli.Service;
 using PortalProject.Appli.Utils;
 
 using RequisicaoPattern;
@@ -15,7 +14,7 @@ using System.Net;
 using System.Net.Http;
 using PortalProject.Data.Business;
 using PortalProject.Data.BancoDeDados;
-using SQLite.Net;
+using SQLite;
 using PortalProject.Data.Generic;
 
 namespace PortalProject.Appli.ApplicationImpl
@@ -69,7 +68,7 @@ namespace PortalProject.Appli.ApplicationImpl
 
 
         /// <summary>
-        /// Never throws. Every failure comes back as an Error acknowledge with a message.
+        /// Never throws. Every failure comes back as a Failure acknowledge with a message.
         /// </summary>
         public UsuarioResponse AutenticarUsuario(byte[] usuarioByte, byte[] senhaByte, byte[] salt, byte[] codigoMobile)
         {
@@ -84,9 +83,9 @@ namespace PortalProject.Appli.ApplicationImpl
                 var requestService = new RequestService<UsuarioResponse>();
                 var responseService = requestService.MakePostRequest(urlPrincipal, metodo, _autenticacao, 256000);
 
-                // A null reply or an Error acknowledge stops here, and the catch below returns
+                // A null reply or a Failure acknowledge stops here, and the catch below returns
                 // "Dados Inválidos." as the message.
-                if (responseService == null || responseService.Acknowledge == AcknowledgeType.Error) throw new Exception("Dados Inválidos.");
+                if (responseService == null || responseService.Acknowledge == AcknowledgeType.Failure) throw new Exception("Dados Inválidos.");
 
                 // Only these fields are kept locally. The registration number comes from the
                 // reply's MatriculaAluno, not from its Usuario.
@@ -115,11 +114,11 @@ namespace PortalProject.Appli.ApplicationImpl
                     retorno = Add(usuario);
                 }
 
-                // A non-empty result from Update or Add is returned as an Error, even though the
+                // A non-empty result from Update or Add is returned as a Failure, even though the
                 // service accepted the sign-in.
                 if (!string.IsNullOrEmpty(retorno))
                 {
-                    response.Acknowledge = AcknowledgeType.Error;
+                    response.Acknowledge = AcknowledgeType.Failure;
                     response.Mensagem = retorno;
                     return response;
                 }
@@ -133,7 +132,7 @@ namespace PortalProject.Appli.ApplicationImpl
             {
                 if (response == null) response = new UsuarioResponse();
 
-                response.Acknowledge = AcknowledgeType.Error;
+                response.Acknowledge = AcknowledgeType.Failure;
                 response.Mensagem = ex.InnerException == null ? ex.Message : ex.InnerException.Message;
                 return response;
             }

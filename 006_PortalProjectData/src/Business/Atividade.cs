@@ -1,0 +1,27 @@
+using System;
+
+namespace PortalProject.Data.Business
+{
+    /// <summary>
+    /// An activity of a discipline. SituacaoAtividade "Em andamento." marks one still open.
+    /// </summary>
+    public class Atividade
+    {
+        public int CodigoAtividade { get; set; }
+        public string CodigoDisciplina { get; set; }
+        public string NomeAtividade { get; set; }
+        public string DescricaoAtividade { get; set; }
+        public DateTime DataFim { get; set; }
+        public DateTime HoraFim { get; set; }
+        public string SituacaoAtividade { get; set; }
+        public string CorSituacaoAtividade { get; set; }
+        public string IndicadorParticipacao { get; set; }
+        public string CorIndicadorParticipacao { get; set; }
+        public string InformacoesComplementares { get; set; }
+        public string QuantidadeHorasAtividade { get; set; }
+        public string IndicadorAPS { get; set; }
+        public string IndicadorAtividadePI { get; set; }
+        public string IndicadorAtividadeSabado { get; set; }
+        public string ObrigatorioAnexar { get; set; }
+    }
+}
