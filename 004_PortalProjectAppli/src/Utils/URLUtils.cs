@@ -2,25 +2,28 @@ namespace PortalProject.Appli.Utils
 {
     /// <summary>
     /// Base addresses of the web services. Each request appends its method name directly, so every
-    /// address keeps its trailing slash.
+    /// address keeps its trailing slash. UrlServidor, the host part they share, can be changed at
+    /// runtime.
     /// </summary>
     public class URLUtils
     {
+        public static string UrlServidor { get; set; } = "https://ws.portal.example/";
+
         public static string UrlServicoAutenticacao
         {
-            get { return "https://ws.portal.example/servicosegurancaexterno/"; }
+            get { return UrlServidor + "servicosegurancaexterno/"; }
         }
         public static string UrlServicoPortalAluno
         {
-            get { return "https://ws.portal.example/PortalAlunoService/"; }
+            get { return UrlServidor + "PortalAlunoService/"; }
         }
         public static string UrlServicoUniSolicitacao
         {
-            get { return "https://ws.portal.example/UniSolicitacaoService/"; }
+            get { return UrlServidor + "UniSolicitacaoService/"; }
         }
         public static string UrlImagemAluno
         {
-            get { return "https://alunos.portal.example/PortalAluno/Image/Images/"; }
+            get { return UrlServidor + "PortalAluno/Image/Images/"; }
         }
 
     }
