@@ -18,7 +18,6 @@ using Plugin.Connectivity;
 
 using IntegracaoServicoRESTPortable;
 using IntegracaoServicoRESTPortable.Helpers;
-using IntegracaoServicoRESTPortable.Entities.TO;
 
 namespace PortalProject.Paginas
 {

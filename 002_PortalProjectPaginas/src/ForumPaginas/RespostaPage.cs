@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
 using PortalProject.Appli.ViewModel;
 using PortalProject.Appli.ApplicationInterface;
-using PortalProject.Appli.NegocioInterface;
 using PortalProject.Appli.Factory;
 using PortalProject.Data.Business;
 using PortalProject.Appli.ServiceRequest;

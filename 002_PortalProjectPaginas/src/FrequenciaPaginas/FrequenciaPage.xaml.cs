@@ -6,7 +6,6 @@ using PortalProject.Appli.Utils;
 using PortalProject.Appli.ViewModel;
 using Plugin.Connectivity;
 using PortalProject.Data.Business;
-using PortalProject.Data.DAO;
 using PortalProject.Data.Generic;
 using PortalProject.Paginas.ConfiguracaoPaginas;
 using Rg.Plugins.Popup.Services;

@@ -18,12 +18,9 @@ using PortalProject.Paginas.PlanoEnsinoPaginas;
 using PortalProject.Paginas.UniSolicitacaoPaginas;
 using PortalProject.Paginas.NotificacaoPaginas;
 using PortalProject.Paginas.BibliotecaPaginas;
-using PortalProject.Paginas.TesteTermoPaginas;
-using PortalProject.Data.Models;
 using PortalProject.Appli.Helpers;
 using PortalProject.Data.Business;
 using System.Linq;
-using PortalProject.Paginas.EventoPaginas;
 using PortalProject.Paginas.ForumPaginas;
 
 namespace PortalProject.Paginas.MasterDetailPaginas {

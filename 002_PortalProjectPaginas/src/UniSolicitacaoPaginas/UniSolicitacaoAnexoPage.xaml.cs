@@ -1,8 +1,5 @@
 using PortalProject.Appli.ApplicationInterface;
 using PortalProject.Appli.Factory;
-using PortalProject.Appli.FactoryGateway;
-using PortalProject.Appli.Gateway;
-using PortalProject.Appli.GatewayInterface;
 using PortalProject.Appli.ServiceRequest;
 using PortalProject.Appli.ServiceResponse;
 using PortalProject.Appli.ViewModel;
