@@ -4,9 +4,6 @@ using System.Text;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using Android.OS;
 
 namespace PortalProject.Droid

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Util;
-using Android.Content.Res;
 using Android.Media;
 using Android.Gms.Gcm;
 

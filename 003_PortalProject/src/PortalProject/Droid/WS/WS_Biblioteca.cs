@@ -1,10 +1,16 @@
 using PortalProject.Appli.ViewModel;
 using PortalProject.Droid.bibliotecaWS;
-using PortalProject.Appli.WSPortal;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
 using System.Xml;
+using PortalProject.Biblioteca;
 using PortalProject.Droid.Helpers;
+using PortalProject.Droid.WS;
+
+[assembly: Xamarin.Forms.Dependency(typeof(WS_Biblioteca))]
 
 namespace PortalProject.Droid.WS
 {
@@ -12,7 +18,7 @@ namespace PortalProject.Droid.WS
     /// Wraps the SOAP catalogue client. Each call parses the returned string as XML. Errors are
     /// caught and written to Msg, never thrown to the caller.
     /// </summary>
-    public class WS_Biblioteca
+    public class WS_Biblioteca : IBiblioteca
     {
         private WSDL_PERGAMUM pergamum;
         public WS_Biblioteca()
@@ -177,5 +183,14 @@ namespace PortalProject.Droid.WS
             return n;
         }
 
+        /// <summary>
+        /// The text without its accents, e.g. "Título" becomes "Titulo".
+        /// </summary>
+        public string RemoverAcento(string x)
+        {
+            var decomposto = x.Normalize(NormalizationForm.FormD);
+            var semAcento = decomposto.Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark);
+            return new string(semAcento.ToArray()).Normalize(NormalizationForm.FormC);
+        }
     }
 }
