@@ -212,7 +212,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public IIsolatedStorageFile GetUserStoreForApplication()
         {
-            return null;
+            return new ArmazenamentoAplicativo(global::Android.App.Application.Context.FilesDir.AbsolutePath);
         }
 
         public void OpenUriAction(Uri uri)
@@ -232,6 +232,48 @@ namespace Xamarin.Forms.Platform.Android
                 if (!callback())
                     relogio.Dispose();
             }), null, interval, interval);
+        }
+    }
+
+    /// <summary>The app's own storage (the image cache), in its files folder.</summary>
+    class ArmazenamentoAplicativo : IIsolatedStorageFile
+    {
+        private readonly string raiz;
+
+        public ArmazenamentoAplicativo(string raiz)
+        {
+            this.raiz = raiz;
+        }
+
+        public Task CreateDirectoryAsync(string path)
+        {
+            Directory.CreateDirectory(Path.Combine(raiz, path));
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> GetDirectoryExistsAsync(string path)
+        {
+            return Task.FromResult(Directory.Exists(Path.Combine(raiz, path)));
+        }
+
+        public Task<bool> GetFileExistsAsync(string path)
+        {
+            return Task.FromResult(File.Exists(Path.Combine(raiz, path)));
+        }
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path)
+        {
+            return Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Path.Combine(raiz, path))));
+        }
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access)
+        {
+            return OpenFileAsync(path, mode, access, FileShare.Read);
+        }
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+        {
+            return Task.FromResult<Stream>(new FileStream(Path.Combine(raiz, path), mode, access, share));
         }
     }
 
