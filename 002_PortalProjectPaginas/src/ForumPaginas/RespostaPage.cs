@@ -30,12 +30,10 @@ namespace PortalProject.Paginas.ForumPaginas
         }
 
         /// <summary>
-        /// The chained constructor has already run InitializeComponent, so this calls it a second
-        /// time before the editor is filled.
+        /// The chained constructor has already run InitializeComponent.
         /// </summary>
         public RespostaPage(FTopico myTopico, string tipoMensagem) : this(myTopico)
         {
-            InitializeComponent();
             this.tipoMensagem = tipoMensagem;
             Title = tipoMensagem;
 
