@@ -48,7 +48,7 @@ namespace Launcher
                     return;
                 }
                 var abas = pagina.Parent as TabbedPage;
-                var aba = abas?.Children.FirstOrDefault(filha => filha.Title == texto);
+                var aba = abas?.Children.FirstOrDefault(filha => Rotulo(filha) == texto);
                 if (aba != null)
                 {
                     abas.CurrentPage = aba;
@@ -194,7 +194,7 @@ namespace Launcher
                     return;
                 texto.AppendLine("== " + ((pagina.Parent as TabbedPage)?.Title ?? pagina.Title) + " ==");
                 if (pagina.Parent is TabbedPage abas)
-                    texto.AppendLine("abas: " + string.Join(" | ", abas.Children.Select(filha => (filha == pagina ? "*" : "") + (filha.Title ?? filha.IconImageSource?.ToString()))));
+                    texto.AppendLine("abas: " + string.Join(" | ", abas.Children.Select(filha => (filha == pagina ? "*" : "") + Rotulo(filha))));
                 var barra = ItensBarra(pagina).Select(Rotulo).ToList();
                 if (barra.Count > 0)
                     texto.AppendLine("barra: " + string.Join(" | ", barra));
@@ -264,6 +264,11 @@ namespace Launcher
         private static string Rotulo(MenuItem item)
         {
             return !string.IsNullOrEmpty(item.Text) ? item.Text : (item.IconImageSource as FileImageSource)?.File;
+        }
+
+        private static string Rotulo(Page aba)
+        {
+            return aba.Title ?? (aba.IconImageSource as FileImageSource)?.File;
         }
 
         private static IEnumerable<ToolbarItem> ItensBarra(Page pagina)
