@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.Forms.Platform.Android (not served): Forms.Init, FormsAppCompatActivity and
 // LoadApplication, with a headless platform in place of the renderers. Pages are not drawn: the
-// platform keeps track of the pages on view, enables them and sends them Appearing and
-// Disappearing as the renderers would, and hands the alerts to whoever drives the device.
+// platform keeps track of the pages on view, enables them, sends them Appearing and Disappearing
+// and gives them a phone's size as the renderers would, and hands the alerts to whoever drives the
+// device.
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -123,6 +124,8 @@ namespace Xamarin.Forms.Platform.Android
                         if (elemento is VisualElement visual)
                             visual.IsPlatformEnabled = true;
                     pagina.SendAppearing();
+                    // As a renderer does once the page is on screen: it gets the phone's size.
+                    pagina.Layout(new Rectangle(0, 0, 360, 640));
                 }
                 mudou = !agora.SetEquals(visiveis);
                 visiveis.Clear();
