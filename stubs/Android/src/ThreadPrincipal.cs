@@ -113,7 +113,7 @@ namespace Android.App
                 {
                     acao();
                 }
-                catch (Exception e)
+                catch (Exception e) when (!(e is ThreadAbortException))
                 {
                     Erros.Add(e);
                     Console.Error.WriteLine("O aplicativo parou: " + e);
