@@ -6,7 +6,6 @@ using Plugin.Connectivity;
 using Plugin.FilePicker;
 using Rg.Plugins.Popup.Services;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -56,8 +55,9 @@ namespace Launcher
                 }
                 if (TocarAlvo(Elementos(pagina), texto))
                     return;
-                var linha = Linhas(pagina).FirstOrDefault(l => l.Textos.Contains(texto))
-                    ?? Linhas(pagina).FirstOrDefault(l => l.Textos.Any(t => t.Contains(texto)));
+                var linhas = Linhas(pagina).ToList();
+                var linha = linhas.FirstOrDefault(l => l.Textos.Contains(texto))
+                    ?? linhas.FirstOrDefault(l => l.Textos.Any(t => t.Contains(texto)));
                 if (linha == null)
                     throw new ArgumentException("Nada com o texto \"" + texto + "\" na tela.");
                 linha.Tocar();
