@@ -460,7 +460,7 @@ namespace PortalProject.Paginas.MaterialPaginas
                                 // After a successful insert the notes are synchronized. The list
                                 // is only reloaded when that also returns "Sucesso". Otherwise the
                                 // returned text is shown as the error.
-                                var retornoSinc = await Task.Run(() => anotacaoSApplication.SincronizarDadosAnotacao(AnotacaoRequest));
+                                var retornoSinc = await Task.Run(() => anotacaoSApplication.SincronizarDadosAnotacao(new AnotacaoRequest { autenticacao = AnotacaoRequest.autenticacao }));
 
                                 if (retornoSinc.Equals("Sucesso"))
                                 {

@@ -93,7 +93,11 @@ namespace PortalProject.Tests
                 Tela.Tocar("Enviar");
                 Assert.Contains("- Rever o exemplo da loja {Alterar, Remover}", Tela.Texto());
                 if (!online)
+                {
                     Assert.Contains(app.Banco.Table<Anotacao>(), n => n.Descricao == "Rever o exemplo da loja");
+                    // The sync after the insert keeps another material's note.
+                    Assert.Contains(app.Banco.Table<Anotacao>(), n => n.Descricao == "Slide 12: exemplo da loja.");
+                }
 
                 Tela.TocarNaLinha("Revisar chaves", "Alterar");
                 Tela.Digitar("txtAnotacao", "Chaves estrangeiras revistas");
