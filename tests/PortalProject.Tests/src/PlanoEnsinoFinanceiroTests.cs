@@ -1,6 +1,7 @@
 using Launcher;
 using PortalProject.Paginas.PlanoEnsinoPaginas;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -8,7 +9,7 @@ using Xunit;
 namespace PortalProject.Tests
 {
     /// <summary>
-    /// The teaching plan and the payment slips: the server's PDF lands in the device's downloads folder.
+    /// The teaching plan and the payment slips: the server's PDF lands in the device's downloads folder and is opened.
     /// </summary>
     public class PlanoEnsinoFinanceiroTests
     {
@@ -31,6 +32,7 @@ namespace PortalProject.Tests
                 Tela.Tocar("Banco de Dados II");
                 Assert.Equal("Deseja baixar o Plano de Ensino referente a disciplina Banco de Dados II?", app.UltimoAlerta);
                 var pdf = Baixado(app, "PlanoDeEnsino_7301.pdf");
+                Assert.Equal(Path.Combine(app.Pasta, "Download", "PlanoDeEnsino_7301.pdf"), Plataforma.EnderecosAbertos.Last().LocalPath);
                 Assert.StartsWith("%PDF-1.4", pdf);
                 Assert.Contains("(Disciplina: SI301 - Banco de Dados II) Tj", pdf);
                 Assert.Contains("(Professores: Marcos Antônio Pereira) Tj", pdf);
@@ -67,6 +69,7 @@ namespace PortalProject.Tests
                 Tela.Tocar("Mensalidade de março de 2018");
                 Assert.Equal("Deseja baixar o boleto referente a Mensalidade de março de 2018?", app.UltimoAlerta);
                 var pdf = Baixado(app, "Boleto_300101.pdf");
+                Assert.Equal(Path.Combine(app.Pasta, "Download", "Boleto_300101.pdf"), Plataforma.EnderecosAbertos.Last().LocalPath);
                 Assert.StartsWith("%PDF-1.4", pdf);
                 Assert.Contains("(Referência: 300101 - Mensalidade de março de 2018) Tj", pdf);
                 Assert.Contains("(Valor do documento: R$ 1.250,00    Desconto: R$ 125,00) Tj", pdf);

@@ -6,7 +6,7 @@ using System.IO;
 namespace PortalProject.Droid.Helpers
 {
     /// <summary>
-    /// Writes a file into the device's downloads folder and answers its path.
+    /// Writes a file into the device's downloads folder, opens it and answers its path.
     /// </summary>
     public class SaveFile : ISaveFile
     {
@@ -15,6 +15,7 @@ namespace PortalProject.Droid.Helpers
             var pasta = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
             var caminho = Path.Combine(pasta, filename);
             File.WriteAllBytes(caminho, bytes);
+            Xamarin.Forms.Device.OpenUri(new System.Uri(caminho));
             return caminho;
         }
     }
