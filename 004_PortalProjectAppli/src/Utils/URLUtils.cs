@@ -2,8 +2,8 @@ namespace PortalProject.Appli.Utils
 {
     /// <summary>
     /// Base addresses of the web services. Each request appends its method name directly, so every
-    /// address keeps its trailing slash. UrlServidor, the host part they share, can be changed at
-    /// runtime.
+    /// address keeps its trailing slash. UrlServidor, the host part of the three services, can be
+    /// changed at runtime.
     /// </summary>
     public class URLUtils
     {
@@ -23,7 +23,7 @@ namespace PortalProject.Appli.Utils
         }
         public static string UrlImagemAluno
         {
-            get { return UrlServidor + "PortalAluno/Image/Images/"; }
+            get { return "https://alunos.portal.example/PortalAluno/Image/Images/"; }
         }
 
     }

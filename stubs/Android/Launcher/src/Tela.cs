@@ -59,7 +59,7 @@ namespace Launcher
                 var linha = linhas.FirstOrDefault(l => l.Textos.Contains(texto))
                     ?? linhas.FirstOrDefault(l => l.Textos.Any(t => t.Contains(texto)));
                 if (linha == null)
-                    throw new ArgumentException("Nada com o texto \"" + texto + "\" na tela.");
+                    throw new NaoEstaNaTelaException("Nada com o texto \"" + texto + "\" na tela.");
                 linha.Tocar();
             });
         }
@@ -71,12 +71,12 @@ namespace Launcher
             {
                 var linha = Linhas(Pagina).FirstOrDefault(l => l.Textos.Any(t => t.Contains(textoLinha)));
                 if (linha == null)
-                    throw new ArgumentException("Nenhuma linha com \"" + textoLinha + "\" na tela.");
+                    throw new NaoEstaNaTelaException("Nenhuma linha com \"" + textoLinha + "\" na tela.");
                 var menu = linha.Celula.ContextActions.FirstOrDefault(m => Rotulo(m) == acao);
                 if (menu != null)
                     ((IMenuItemController)menu).Activate();
                 else if (!(linha.Celula is ViewCell celula && TocarAlvo(Descendentes(celula.View), acao)))
-                    throw new ArgumentException("A linha \"" + textoLinha + "\" não tem \"" + acao + "\".");
+                    throw new NaoEstaNaTelaException("A linha \"" + textoLinha + "\" não tem \"" + acao + "\".");
             });
         }
 
@@ -87,7 +87,7 @@ namespace Launcher
             {
                 var linha = Linhas(Menu).FirstOrDefault(l => l.Textos.Contains(texto));
                 if (linha == null)
-                    throw new ArgumentException("O menu não tem \"" + texto + "\".");
+                    throw new NaoEstaNaTelaException("O menu não tem \"" + texto + "\".");
                 linha.Tocar();
             });
         }
@@ -110,7 +110,7 @@ namespace Launcher
                 var seletor = Nomeado<Picker>(nome);
                 var indice = seletor.Items.IndexOf(item);
                 if (indice < 0)
-                    throw new ArgumentException("\"" + nome + "\" não tem \"" + item + "\".");
+                    throw new NaoEstaNaTelaException("\"" + nome + "\" não tem \"" + item + "\".");
                 seletor.SelectedIndex = indice;
             });
         }
@@ -218,7 +218,8 @@ namespace Launcher
         private static void Agir(Action acao)
         {
             Plataforma.Aguardar();
-            Sistema.Principal.Executar(acao);
+            try { Sistema.Principal.Executar(acao); }
+            catch (InvalidOperationException e) when (e.InnerException is NaoEstaNaTelaException) { throw e.InnerException; }
             Plataforma.Aguardar();
         }
 
@@ -226,7 +227,7 @@ namespace Launcher
         {
             var elemento = Pagina.FindByName<object>(nome) as T;
             if (elemento == null)
-                throw new ArgumentException("Nenhum " + typeof(T).Name + " \"" + nome + "\" na tela.");
+                throw new NaoEstaNaTelaException("Nenhum " + typeof(T).Name + " \"" + nome + "\" na tela.");
             return elemento;
         }
 
@@ -368,5 +369,11 @@ namespace Launcher
                 tocar?.Invoke(Celula);
             }
         }
+    }
+
+    /// <summary>A command names something that is not on the screen: the lookup's miss, not a crash of the app.</summary>
+    public sealed class NaoEstaNaTelaException : ArgumentException
+    {
+        public NaoEstaNaTelaException(string mensagem) : base(mensagem) { }
     }
 }
