@@ -9,12 +9,12 @@ namespace RequisicaoPattern
     {
         public TReturn MakeGetRequest(string url, string method)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             // The two strings are joined as given, so any separating slash must already be in one
             // of them.
             var fullUrl = new Uri(url + method);
             // Blocks on .Result, so the caller's thread waits for the whole request.
-            var response = client.GetAsync(fullUrl).Result;
+            using var response = client.GetAsync(fullUrl).Result;
 
             return RetornarObjeto(response);
         }
@@ -26,12 +26,12 @@ namespace RequisicaoPattern
         public TReturn MakePostRequest(string url, string method, object parameter, long MaxResponseContentBufferSize = 256000)
         {
             var obj = JsonConvert.SerializeObject(parameter);
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.MaxResponseContentBufferSize = MaxResponseContentBufferSize;
             
             var fullUrl = new Uri(url + method);
-            var stringContent = new StringContent(obj, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(fullUrl, stringContent).Result;
+            using var stringContent = new StringContent(obj, Encoding.UTF8, "application/json");
+            using var response = client.PostAsync(fullUrl, stringContent).Result;
 
             return RetornarObjeto(response);
         }        
