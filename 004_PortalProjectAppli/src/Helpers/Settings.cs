@@ -1,5 +1,7 @@
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
+using System;
+using System.Security.Cryptography;
 
 namespace PortalProject.Appli.Helpers
 {
@@ -60,7 +62,8 @@ namespace PortalProject.Appli.Helpers
         }
 
         /// <summary>
-        /// The password is stored as plain text in the platform settings.
+        /// Only a salted hash of the password is kept in the platform settings (salt and hash in
+        /// Base64, joined by ':'), never the password itself.
         /// </summary>
         public static string Senha
         {
@@ -70,7 +73,10 @@ namespace PortalProject.Appli.Helpers
             }
             set
             {
-                AppSettings.AddOrUpdateValue(SenhaKey, value);
+                var sal = new byte[16];
+                using (var gerador = RandomNumberGenerator.Create()) gerador.GetBytes(sal);
+                using (var derivacao = new Rfc2898DeriveBytes(value, sal, 10000))
+                    AppSettings.AddOrUpdateValue(SenhaKey, Convert.ToBase64String(sal) + ":" + Convert.ToBase64String(derivacao.GetBytes(32)));
             }
         }
 

@@ -3,6 +3,7 @@ using PortalProject.Appli.Helpers;
 using PortalProject.Data.Business;
 using PortalProject.Paginas;
 using PortalProject.Paginas.ConfiguracaoPaginas;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -24,6 +25,7 @@ namespace PortalProject.Tests
                 Assert.Equal(5821, usuario.ID_Usuario);
                 Assert.Equal(Aplicativo.RA, usuario.NumRegistroRM);
                 Assert.Equal(Aplicativo.Usuario, Settings.Usuario);
+                Assert.DoesNotContain(Aplicativo.Senha, File.ReadAllText(Path.Combine(app.Pasta, "Settings.json")));
                 Assert.IsType<ConfiguracaoPage>(Tela.Pagina);
                 var tela = Tela.Texto();
                 Assert.Contains("Olá João, seja bem-vindo(a)!", tela);

@@ -1,5 +1,7 @@
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
+using System;
+using System.Security.Cryptography;
 
 namespace Diplomado.Appli.Helpers
 {
@@ -97,7 +99,8 @@ namespace Diplomado.Appli.Helpers
         }
 
         /// <summary>
-        /// Atributo Senha do Usuario
+        /// Atributo Senha do Usuario: só um hash com sal da senha é guardado (sal e hash em Base64,
+        /// unidos por ':'), nunca a senha.
         /// </summary>
         public static string Senha
         {
@@ -107,7 +110,10 @@ namespace Diplomado.Appli.Helpers
             }
             set
             {
-                AppSettings.AddOrUpdateValue(SenhaKey, value);
+                var sal = new byte[16];
+                using (var gerador = RandomNumberGenerator.Create()) gerador.GetBytes(sal);
+                using (var derivacao = new Rfc2898DeriveBytes(value, sal, 10000))
+                    AppSettings.AddOrUpdateValue(SenhaKey, Convert.ToBase64String(sal) + ":" + Convert.ToBase64String(derivacao.GetBytes(32)));
             }
         }
 
