@@ -82,12 +82,29 @@ namespace Xamarin.Forms.Platform.Android
             respostas.Enqueue(aceitar);
         }
 
-        /// <summary>Waits until the app is done: its work finished and the pages on view have appeared.</summary>
+        /// <summary>
+        /// Waits until the app is done: its work finished and the pages on view have appeared. A page
+        /// put on view appears while its work still runs, as on a device, so an alert it awaits shows.
+        /// </summary>
         public static void Aguardar()
         {
-            do
-                Sistema.Principal.AguardarOcioso(Limite);
-            while (AtualizarVisiveis());
+            var fim = DateTime.UtcNow + Limite;
+            while (true)
+            {
+                try
+                {
+                    Sistema.Principal.AguardarOcioso(TimeSpan.FromSeconds(1));
+                }
+                catch (TimeoutException)
+                {
+                    if (DateTime.UtcNow >= fim)
+                        throw new TimeoutException("O aplicativo não terminou o que fazia em " + Limite.TotalSeconds + " s.");
+                    AtualizarVisiveis();
+                    continue;
+                }
+                if (!AtualizarVisiveis())
+                    return;
+            }
         }
 
         private static Page Folha(Page pagina)
