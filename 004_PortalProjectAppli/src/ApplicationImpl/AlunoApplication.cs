@@ -41,8 +41,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
         /// <summary>
         /// Posts the request as JSON to PortalAluno/Alunos and returns the reply's Alunos list. A
-        /// non-success status keeps the empty response created above, so the caller gets the
-        /// default Alunos value instead of an exception.
+        /// non-success status or an exception gives the empty response's default Alunos value
+        /// instead of an exception.
         /// </summary>
         public IEnumerable<MAluno> RetornaAlunosTurma(AlunoRequest alunoRequest)
         {
@@ -63,21 +63,23 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
 
-                HttpClient httpClient = new HttpClient(handler);
+                using HttpClient httpClient = new HttpClient(handler);
                 // Raises the buffered response limit to 99,999,999 bytes (about 95 MB) so that
                 // large replies fit in the buffer.
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var endpoint = new Uri(url + operation);
                 var json = JsonConvert.SerializeObject(alunoRequest);
                 // serilizar o objeto para JSON
-                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                using var content = new StringContent(json, Encoding.UTF8, "application/json");
                 // converter
-                var result = httpClient.PostAsync(endpoint, content).Result;
+                using var result = httpClient.PostAsync(endpoint, content).Result;
                 if (result.IsSuccessStatusCode)
                 {
                     Task<string> jsonString = result.Content.ReadAsStringAsync();
                     alunoResponse = JsonConvert.DeserializeObject<AlunoResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + result.StatusCode);
                 if (alunoResponse == null) throw new Exception("Dados Inválidos.");
                 return alunoResponse.Alunos;
             }
@@ -85,6 +87,7 @@ namespace PortalProject.Appli.ApplicationImpl
             {
                 // The exception text is stored on Mensagem, but only the list is returned, so
                 // callers cannot see it.
+                if (alunoResponse == null) alunoResponse = new AlunoResponse();
                 alunoResponse.Mensagem = ex.ToString();
             }
             return alunoResponse.Alunos;

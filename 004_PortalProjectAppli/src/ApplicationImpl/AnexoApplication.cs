@@ -24,7 +24,7 @@ namespace PortalProject.Appli.ApplicationImpl
 
         /// <summary>
         /// Callers should check Mensagem instead of expecting an exception. A non-success status
-        /// returns the default MensagemResponse, and an exception's text is placed in Mensagem.
+        /// or an exception places its text in Mensagem.
         /// </summary>
         public MensagemResponse Anexar(AnexoRequest anexoRequest)
         {
@@ -46,25 +46,28 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
 
-                HttpClient httpClient = new HttpClient(handler);
+                using HttpClient httpClient = new HttpClient(handler);
                 // Same 99,999,999-byte limit as the other service calls.
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var endpoint = new Uri(url + operation);
                 var json = JsonConvert.SerializeObject(anexoRequest);
                 // serilizar o objeto para JSON
-                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                using var content = new StringContent(json, Encoding.UTF8, "application/json");
                 // converter
-                var result = httpClient.PostAsync(endpoint, content).Result;
+                using var result = httpClient.PostAsync(endpoint, content).Result;
                 if (result.IsSuccessStatusCode)
                 {
                     Task<string> jsonString = result.Content.ReadAsStringAsync();
                     mensagemResponse = JsonConvert.DeserializeObject<MensagemResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + result.StatusCode);
                 if (mensagemResponse == null) throw new Exception("Dados Inválidos.");
                 return mensagemResponse;
             }
             catch (Exception ex)
             {
+                if (mensagemResponse == null) mensagemResponse = new MensagemResponse();
                 mensagemResponse.Mensagem = ex.ToString();
             }
             return mensagemResponse;

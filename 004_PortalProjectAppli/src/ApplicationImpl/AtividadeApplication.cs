@@ -43,22 +43,21 @@ namespace PortalProject.Appli.ApplicationImpl
             {
 
                 var atividadeBanco = Find(c => c.CodigoAtividade == atividade.CodigoAtividade);
-                if (atividadeBanco != null && atividadeBanco.GetEnumerator().Current != null && atividadeBanco.GetEnumerator().Current.CodigoAtividade > 0)
+                if (atividadeBanco != null && atividadeBanco.FirstOrDefault() != null && atividadeBanco.FirstOrDefault().CodigoAtividade > 0)
                 {
                     // editar
-                    Update(atividade);
+                    resultado = Update(atividade);
                 }
                 else
                 {
                     try
                     {
-                        // A failed insert is caught here and not passed on, so the method still
-                        // returns an empty string.
-                        Add(atividade);
+                        // A failed insert returns its message.
+                        resultado = Add(atividade);
                     }
                     catch (System.Exception ex)
                     {
-                        var xamarin = ex.ToString();
+                        resultado = ex.Message;
                     }
                 }
             }
@@ -99,8 +98,8 @@ namespace PortalProject.Appli.ApplicationImpl
         }
 
         /// <summary>
-        /// Posts to Atividade/Atividades. A failed status returns an empty response, and an
-        /// exception's text goes to Mensagem.
+        /// Posts to Atividade/Atividades. A failed status or an exception puts its text
+        /// in Mensagem.
         /// </summary>
         public AtividadeResponse RetornarAtividades(DisciplinaRequest disciplinaRequest)
         {
@@ -120,24 +119,27 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
 
-                HttpClient httpClient = new HttpClient(handler);
+                using HttpClient httpClient = new HttpClient(handler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var endpoint = new Uri(url + operation);
                 var json = JsonConvert.SerializeObject(disciplinaRequest);
                 // serilizar o objeto para JSON
-                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                using var content = new StringContent(json, Encoding.UTF8, "application/json");
                 // converter
-                var result = httpClient.PostAsync(endpoint, content).Result;
+                using var result = httpClient.PostAsync(endpoint, content).Result;
                 if (result.IsSuccessStatusCode)
                 {
                     Task<string> jsonString = result.Content.ReadAsStringAsync();
                     atividadeResponse = JsonConvert.DeserializeObject<AtividadeResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + result.StatusCode);
                 if (atividadeResponse == null) throw new Exception("Dados Inválidos.");
                 return atividadeResponse;
             }
             catch (Exception ex)
             {
+                if (atividadeResponse == null) atividadeResponse = new AtividadeResponse();
                 atividadeResponse.Mensagem = ex.ToString();
             }
             return atividadeResponse;

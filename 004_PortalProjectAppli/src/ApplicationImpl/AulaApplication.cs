@@ -8,6 +8,7 @@ using PortalProject.Data.Business;
 using PortalProject.Data.Generic;
 using SQLite;
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
@@ -47,15 +48,15 @@ namespace PortalProject.Appli.ApplicationImpl
 
                 var aulaBanco = Find(c => c.CodigoAula == aula.CodigoAula);
 
-                if (aulaBanco != null && aulaBanco.GetEnumerator().Current != null && aulaBanco.GetEnumerator().Current.CodigoAula > 0)
+                if (aulaBanco != null && aulaBanco.FirstOrDefault() != null && aulaBanco.FirstOrDefault().CodigoAula > 0)
                 {
                     // editar
-                    Update(aula);
+                    resultado = Update(aula);
                 }
                 else
                 {
                     // gravar os dados
-                    Add(aula);
+                    resultado = Add(aula);
                 }
 
             }
@@ -98,8 +99,8 @@ namespace PortalProject.Appli.ApplicationImpl
             return aulas;
         }
         /// <summary>
-        /// Posts to PlanoDeAula/PlanoDeAula. A failed status returns an empty AulasResponse, and an
-        /// exception's text goes to Mensagem.
+        /// Posts to PlanoDeAula/PlanoDeAula. A failed status or an exception puts its text
+        /// in Mensagem.
         /// </summary>
         public AulasResponse RetornaPlanoDeAula (AulaRequest aulaRequest)
         {
@@ -119,24 +120,27 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
 
-                HttpClient httpClient = new HttpClient(handler);
+                using HttpClient httpClient = new HttpClient(handler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var endpoint = new Uri(url + operation);
                 var json = JsonConvert.SerializeObject(aulaRequest);
                 // serilizar o objeto para JSON
-                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                using var content = new StringContent(json, Encoding.UTF8, "application/json");
                 // converter
-                var result = httpClient.PostAsync(endpoint, content).Result;
+                using var result = httpClient.PostAsync(endpoint, content).Result;
                 if (result.IsSuccessStatusCode)
                 {
                     Task<string> jsonString = result.Content.ReadAsStringAsync();
                     aulaResponse = JsonConvert.DeserializeObject<AulasResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + result.StatusCode);
                 if (aulaResponse == null) throw new Exception("Dados Inválidos.");
                 return aulaResponse;
             }
             catch (Exception ex)
             {
+                if (aulaResponse == null) aulaResponse = new AulasResponse();
                 aulaResponse.Mensagem = ex.ToString();
             }
             return aulaResponse;
@@ -167,24 +171,27 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
 
-                HttpClient httpClient = new HttpClient(handler);
+                using HttpClient httpClient = new HttpClient(handler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var endpoint = new Uri(url + operation);
                 var json = JsonConvert.SerializeObject(acessoRequest);
                 // serilizar o objeto para JSON
-                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                using var content = new StringContent(json, Encoding.UTF8, "application/json");
                 // converter
-                var result = httpClient.PostAsync(endpoint, content).Result;
+                using var result = httpClient.PostAsync(endpoint, content).Result;
                 if (result.IsSuccessStatusCode)
                 {
                     Task<string> jsonString = result.Content.ReadAsStringAsync();
                     msgResponse = JsonConvert.DeserializeObject<MessageResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + result.StatusCode);
                 if (msgResponse == null) throw new Exception("Dados Inválidos.");
 
             }
             catch (Exception ex)
             {
+                if (msgResponse == null) msgResponse = new MessageResponse();
                 msgResponse.Mensagem = ex.ToString();
             }
             return msgResponse;
@@ -213,14 +220,14 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
 
-                HttpClient httpClient = new HttpClient(handler);
+                using HttpClient httpClient = new HttpClient(handler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var endpoint = new Uri(url + operation);
                 var json = JsonConvert.SerializeObject(aulaDetalheRequest);
                 // serilizar o objeto para JSON
-                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                using var content = new StringContent(json, Encoding.UTF8, "application/json");
                 // converter
-                var result = httpClient.PostAsync(endpoint, content).Result;
+                using var result = httpClient.PostAsync(endpoint, content).Result;
                 if (result.IsSuccessStatusCode)
                 {
                     Task<string> jsonString = result.Content.ReadAsStringAsync();
@@ -231,11 +238,14 @@ namespace PortalProject.Appli.ApplicationImpl
                     JsonSerializerSettings config = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, MissingMemberHandling = MissingMemberHandling.Ignore };
                     aulaResponse = JsonConvert.DeserializeObject<AulaResponse>(jsonString.Result,config);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + result.StatusCode);
                 if (aulaResponse == null) throw new Exception("Dados Inválidos.");
                 return aulaResponse;
             }
             catch (Exception ex)
             {
+                if (aulaResponse == null) aulaResponse = new AulaResponse();
                 aulaResponse.Mensagem = ex.ToString();
             }
             return aulaResponse;

@@ -5,6 +5,7 @@ using PortalProject.Appli.ViewModel;
 using System.Collections.Generic;
 using PortalProject.Appli.ApplicationInterface;
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using Xamarin.Forms;
@@ -44,16 +45,15 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 var test = base.Find(x => x.CodigoAulaFrequencia == aulaFrequencia.CodigoAulaFrequencia);
-                // A freshly obtained enumerator has not been advanced, so Current is read before
-                // MoveNext; the update branch is taken only if that read yields a row with a
-                // positive code, otherwise the record is added.
-                if (test != null && test.GetEnumerator().Current != null && test.GetEnumerator().Current.CodigoAulaFrequencia > 0)
+                // The update branch is taken only for a stored row with a positive code,
+                // otherwise the record is added.
+                if (test != null && test.FirstOrDefault() != null && test.FirstOrDefault().CodigoAulaFrequencia > 0)
                 {
-                    base.Update(aulaFrequencia);
+                    msgErro = base.Update(aulaFrequencia);
                 }
                 else
                 {
-                    base.Add(aulaFrequencia);
+                    msgErro = base.Add(aulaFrequencia);
                 }
             }
             catch (Exception e)
@@ -115,7 +115,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 clientHandler.Credentials = new NetworkCredential(username, password);
                 clientHandler.ClientCertificateOptions = ClientCertificateOption.Automatic;
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 // Raises the response buffer limit so large payloads are not rejected by the
                 // client.
                 client.MaxResponseContentBufferSize = 99999999;
@@ -123,15 +123,17 @@ namespace PortalProject.Appli.ApplicationImpl
                 var uri = new Uri(url + banco);
                 var inputJson = JsonConvert.SerializeObject(disciplinaRequest);
 
-                var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
+                using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
                 // Blocks on the asynchronous call; the caller's thread waits for the whole
                 // request.
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
                 if (response.IsSuccessStatusCode)
                 {
                     var stringRetorno = response.Content.ReadAsStringAsync();
                     resultado = JsonConvert.DeserializeObject<FrequenciaResponse>(stringRetorno.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 // A successful status with an empty or "null" body deserializes to null and is
                 // turned into an error here.
@@ -143,8 +145,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception erro)
             {
-                // A non-success status leaves the initial empty response in place, so it is
-                // returned with no message and no exception.
+                // A non-success status is thrown above, so its text comes back in Mensagem.
                 if (resultado == null)
                     resultado = new FrequenciaResponse();
                 resultado.Mensagem = erro.ToString();
@@ -170,19 +171,21 @@ namespace PortalProject.Appli.ApplicationImpl
                 clientHandler.Credentials = new NetworkCredential(username, password);
                 clientHandler.ClientCertificateOptions = ClientCertificateOption.Automatic;
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 var uri = new Uri(url + banco);
                 var inputJson = JsonConvert.SerializeObject(notaRequest);
 
-                var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
                 if (response.IsSuccessStatusCode)
                 {
                     var stringRetorno = response.Content.ReadAsStringAsync();
                     resultado = JsonConvert.DeserializeObject<FaltaResponse>(stringRetorno.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (resultado == null)
                     throw new Exception("Dados Inválidos.");

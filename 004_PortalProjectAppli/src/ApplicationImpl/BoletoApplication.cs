@@ -48,21 +48,23 @@ namespace PortalProject.Appli.ApplicationImpl
                 clientHandler.Credentials = new NetworkCredential(username, password);
                 clientHandler.ClientCertificateOptions = ClientCertificateOption.Automatic;
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 var uri = new Uri(url + banco);
                 var inputJson = JsonConvert.SerializeObject(autenticacao);
 
-                var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
+                using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
                 // Blocking wait on the POST; a network failure surfaces as an AggregateException
                 // whose full text ends up in Mensagem.
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
                 if (response.IsSuccessStatusCode)
                 {
                     var stringRetorno = response.Content.ReadAsStringAsync();
                     resultado = JsonConvert.DeserializeObject<BoletoLancamentoResponse>(stringRetorno.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 // Null here means the body deserialized to nothing despite a success status.
                 if (resultado == null)
@@ -99,19 +101,21 @@ namespace PortalProject.Appli.ApplicationImpl
                 clientHandler.Credentials = new NetworkCredential(username, password);
                 clientHandler.ClientCertificateOptions = ClientCertificateOption.Automatic;
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 var uri = new Uri(url + banco);
                 var inputJson = JsonConvert.SerializeObject(financeiroRequest);
 
-                var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
                 if (response.IsSuccessStatusCode)
                 {
                     var stringRetorno = response.Content.ReadAsStringAsync();
                     resultado = JsonConvert.DeserializeObject<BoletoResponse>(stringRetorno.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (resultado == null)
                     throw new Exception("Dados Inválidos.");

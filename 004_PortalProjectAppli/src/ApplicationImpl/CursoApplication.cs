@@ -3,6 +3,7 @@ using PortalProject.Data.Business;
 using PortalProject.Data.Generic;
 using PortalProject.Appli.ApplicationInterface;
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using PortalProject.Data.BancoDeDados;
 
@@ -29,15 +30,15 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 var test = base.Find(x => x.CodigoCurso == curso.CodigoCurso);
-                // Unlike the attendance version there is no code check here, so only a non-null
-                // Current from the unadvanced enumerator leads to Update.
-                if (test != null && test.GetEnumerator().Current != null)
+                // Unlike the attendance version there is no code check here, so any stored row
+                // with this code leads to Update.
+                if (test != null && test.FirstOrDefault() != null)
                 {
-                    base.Update(curso);
+                    msgErro = base.Update(curso);
                 }
                 else
                 {
-                    base.Add(curso);
+                    msgErro = base.Add(curso);
                 }
             }
             catch (Exception e)

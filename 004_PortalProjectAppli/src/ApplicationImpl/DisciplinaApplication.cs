@@ -37,15 +37,13 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 var test = base.Find(x => x.CodigoDisciplina == disciplina.CodigoDisciplina);
-                // Current is read without MoveNext, so the branch depends on what the unadvanced
-                // enumerator yields.
-                if (test != null && test.GetEnumerator().Current != null)
+                if (test != null && test.FirstOrDefault() != null)
                 {
-                    base.Update(disciplina);
+                    msgErro = base.Update(disciplina);
                 }
                 else
                 {
-                    base.Add(disciplina);
+                    msgErro = base.Add(disciplina);
                 }
             }
             catch (Exception e)
@@ -127,20 +125,22 @@ namespace PortalProject.Appli.ApplicationImpl
                 clientHandler.Credentials = new NetworkCredential(username, password);
                 clientHandler.ClientCertificateOptions = ClientCertificateOption.Automatic;
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 var uri = new Uri(url + banco);
                 var inputJson = JsonConvert.SerializeObject(disciplinaRequest);
 
-                var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
+                using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
                 // Blocks on the POST until the service answers.
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
                 if (response.IsSuccessStatusCode)
                 {
                     var stringRetorno = response.Content.ReadAsStringAsync();
                     resultado = JsonConvert.DeserializeObject<DisciplinaResponse>(stringRetorno.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 // A success status with a null body becomes an error message through the catch
                 // below.

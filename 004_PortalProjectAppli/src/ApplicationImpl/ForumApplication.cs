@@ -21,8 +21,8 @@ namespace PortalProject.Appli.ApplicationImpl
         /// </summary>
         public MessageResponse AtualizarTopico(ComentarioRequest comentarioRequest)
         {
-            // Created before the request so that a non-success HTTP status still returns an empty
-            // response object rather than null.
+            // Created before the request so that a failed request still returns a response object
+            // with its Mensagem rather than null.
             MessageResponse mTaskResponse = new MessageResponse();
 
             try
@@ -39,7 +39,7 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic
                 };
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 // Responses larger than 99,999,999 bytes (about 95 MB) make the read fail. That
                 // failure lands in the catch below.
                 client.MaxResponseContentBufferSize = 99999999;
@@ -51,20 +51,22 @@ namespace PortalProject.Appli.ApplicationImpl
 
                 string serializeString = Newtonsoft.Json.JsonConvert.SerializeObject(comentarioRequest);
 
-                var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
+                using var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
 
                 // .Result waits synchronously, and any network failure arrives wrapped in an
                 // AggregateException.
-                HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
+                using HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
 
-                // On a non-success status the body is ignored, and the default MessageResponse
-                // from above is returned unchanged.
+                // On a non-success status the body is ignored, and the status goes to Mensagem
+                // through the catch.
                 if (response.IsSuccessStatusCode)
                 {
                     var jsonString = response.Content.ReadAsStringAsync();
 
                     mTaskResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (mTaskResponse == null)
                     throw new Exception("Dados Inválidos.");
@@ -74,6 +76,7 @@ namespace PortalProject.Appli.ApplicationImpl
             catch (Exception ex)
             {
                 // ToString includes the exception type and stack trace, not just the message.
+                if (mTaskResponse == null) mTaskResponse = new MessageResponse();
                 mTaskResponse.Mensagem = ex.ToString();
             }
 
@@ -104,16 +107,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic
                 };
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri apiURL = new Uri(apiBaseAddress + apiStringURL);
 
                 string serializeString = Newtonsoft.Json.JsonConvert.SerializeObject(comentarioAnexoRequest);
 
-                var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
+                using var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
+                using HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -121,6 +124,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mTaskResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (mTaskResponse == null)
                     throw new Exception("Dados Inválidos.");
@@ -129,6 +134,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception ex)
             {
+                if (mTaskResponse == null) mTaskResponse = new MessageResponse();
                 mTaskResponse.Mensagem = ex.ToString();
             }
 
@@ -158,16 +164,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic
                 };
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri apiURL = new Uri(apiBaseAddress + apiStringURL);
 
                 string serializeString = Newtonsoft.Json.JsonConvert.SerializeObject(comentarioRequest);
 
-                var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
+                using var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
+                using HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -175,6 +181,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mTaskResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (mTaskResponse == null)
                     throw new Exception("Dados Inválidos.");
@@ -183,6 +191,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception ex)
             {
+                if (mTaskResponse == null) mTaskResponse = new MessageResponse();
                 mTaskResponse.Mensagem = ex.ToString();
             }
 
@@ -211,16 +220,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic
                 };
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri apiURL = new Uri(apiBaseAddress + apiStringURL);
 
                 string serializeString = Newtonsoft.Json.JsonConvert.SerializeObject(topicoRequest);
 
-                var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
+                using var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
+                using HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -228,6 +237,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mTaskResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TopicoResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (mTaskResponse == null)
                     throw new Exception("Dados Inválidos.");
@@ -236,6 +247,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception ex)
             {
+                if (mTaskResponse == null) mTaskResponse = new TopicoResponse();
                 mTaskResponse.Message = ex.ToString();
             }
 
@@ -263,16 +275,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic
                 };
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri apiURL = new Uri(apiBaseAddress + apiStringURL);
 
                 string serializeString = Newtonsoft.Json.JsonConvert.SerializeObject(topicoRequest);
 
-                var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
+                using var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
+                using HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -280,6 +292,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mTaskResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TopicoResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (mTaskResponse == null)
                     throw new Exception("Dados Inválidos.");
@@ -288,6 +302,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception ex)
             {
+                if (mTaskResponse == null) mTaskResponse = new TopicoResponse();
                 mTaskResponse.Message = ex.ToString();
             }
 
@@ -316,16 +331,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic
                 };
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri apiURL = new Uri(apiBaseAddress + apiStringURL);
 
                 string serializeString = Newtonsoft.Json.JsonConvert.SerializeObject(autenticacao);
 
-                var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
+                using var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
+                using HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -333,6 +348,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mTaskResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<DisciplinaForumResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (mTaskResponse == null)
                     throw new Exception("Dados Inválidos.");
@@ -341,6 +358,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception ex)
             {
+                if (mTaskResponse == null) mTaskResponse = new DisciplinaForumResponse();
                 mTaskResponse.Message = ex.ToString();
             }
 

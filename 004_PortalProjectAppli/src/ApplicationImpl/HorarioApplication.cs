@@ -91,8 +91,8 @@ namespace PortalProject.Appli.ApplicationImpl
         }
 
         /// <summary>
-        /// Posts the authentication data to Horario/Horario. A non-success status returns an empty
-        /// HorarioResponse.
+        /// Posts the authentication data to Horario/Horario. A non-success status returns a
+        /// HorarioResponse with the status in Mensagem.
         /// </summary>
         public HorarioResponse RetornarHorario(Autenticacao autenticacao)
         {
@@ -112,16 +112,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic
                 };
 
-                HttpClient client = new HttpClient(clientHandler);
+                using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri apiURL = new Uri(apiBaseAddress + apiStringURL);
 
                 string serializeString = Newtonsoft.Json.JsonConvert.SerializeObject(autenticacao);
 
-                var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
+                using var content = new StringContent(serializeString, System.Text.Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
+                using HttpResponseMessage response = client.PostAsync(apiURL, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -129,6 +129,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mTaskResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<HorarioResponse>(jsonString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 if (mTaskResponse == null)
                     throw new Exception("Dados Inválidos.");
@@ -137,6 +139,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception ex)
             {
+                if (mTaskResponse == null) mTaskResponse = new HorarioResponse();
                 mTaskResponse.Mensagem = ex.ToString();
             }
 

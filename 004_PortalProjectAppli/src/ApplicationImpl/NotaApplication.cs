@@ -46,10 +46,10 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 var notastmp = Find(x => x.CodigoNota == nota.CodigoNota);
-                if (notastmp != null && notastmp.GetEnumerator().Current != null && notastmp.GetEnumerator().Current.CodigoNota > 0)
-                    Update(nota);
+                if (notastmp != null && notastmp.FirstOrDefault() != null && notastmp.FirstOrDefault().CodigoNota > 0)
+                    retorno = Update(nota);
                 else
-                    Add(nota);
+                    retorno = Add(nota);
             }
             catch (Exception e)
             {
@@ -81,12 +81,13 @@ namespace PortalProject.Appli.ApplicationImpl
 
         /// <summary>
         /// Maps the earned share to a colour name or hex string. Example: 18 of 30 points is 60%,
-        /// which gives "Black". A share below 0 or above 100 matches no band and returns an empty
-        /// string.
+        /// which gives "Black". A share below 0 or above 100, or no points distributed, matches no
+        /// band and returns an empty string.
         /// </summary>
         private string RetornaPorcentagem(MNota nota)
         {
             var tipoImagem = "";
+            if (nota.TotalDistribuido == 0) return tipoImagem;
             var porcObtida = (nota.TotalObtido * 100) / nota.TotalDistribuido;
             if (porcObtida >= 0 && porcObtida < 40)
                 tipoImagem = "Red";
@@ -140,23 +141,25 @@ namespace PortalProject.Appli.ApplicationImpl
                     Credentials = new NetworkCredential(user, pass),
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
-                var httpClient = new HttpClient(httpClientHandler);
+                using var httpClient = new HttpClient(httpClientHandler);
                 // Raises the response buffer limit so that large replies are not rejected.
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var solicitarServico = new Uri(url + uri);
                 var postJson = JsonConvert.SerializeObject(disciplinaRequest);
-                var content = new StringContent(postJson, Encoding.UTF8, "application/json");
+                using var content = new StringContent(postJson, Encoding.UTF8, "application/json");
                 // .Result blocks the calling thread until the request completes.
-                HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
+                using HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
 
 
-                // On a non-success status the empty response created above is returned unchanged,
-                // with no message.
+                // On a non-success status the status text is returned in Mensagem through the
+                // catch.
                 if (responseMessage.IsSuccessStatusCode)
                 {
                     Task<string> responseString = responseMessage.Content.ReadAsStringAsync();
                     response = JsonConvert.DeserializeObject<NotaTotalResponse>(responseString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + responseMessage.StatusCode);
 
                 // A JSON body of "null" makes the deserializer return null. That case is turned
                 // into an exception so that it ends up in Message.
@@ -190,12 +193,12 @@ namespace PortalProject.Appli.ApplicationImpl
                     Credentials = new NetworkCredential(user, pass),
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
-                var httpClient = new HttpClient(httpClientHandler);
+                using var httpClient = new HttpClient(httpClientHandler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var solicitarServico = new Uri(url + uri);
                 var postJson = JsonConvert.SerializeObject(notaRequest);
-                var content = new StringContent(postJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
+                using var content = new StringContent(postJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
 
 
                 if (responseMessage.IsSuccessStatusCode)
@@ -203,6 +206,8 @@ namespace PortalProject.Appli.ApplicationImpl
                     Task<string> responseString = responseMessage.Content.ReadAsStringAsync();
                     response = JsonConvert.DeserializeObject<NotaResponse>(responseString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + responseMessage.StatusCode);
 
                 if (response == null) throw new System.Exception("Dados Inválidos.");
                 return response;

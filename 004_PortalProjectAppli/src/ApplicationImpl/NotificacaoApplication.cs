@@ -35,12 +35,12 @@ namespace PortalProject.Appli.ApplicationImpl
                     Credentials = new NetworkCredential(user, pass),
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
-                var httpClient = new HttpClient(httpClientHandler);
+                using var httpClient = new HttpClient(httpClientHandler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var solicitarServico = new Uri(url + uri);
                 var postJson = JsonConvert.SerializeObject(autenticacao);
-                var content = new StringContent(postJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
+                using var content = new StringContent(postJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
 
 
                 // A non-2xx reply returns the empty response created above, with no message set.
@@ -49,6 +49,8 @@ namespace PortalProject.Appli.ApplicationImpl
                     Task<string> responseString = responseMessage.Content.ReadAsStringAsync();
                     response = JsonConvert.DeserializeObject<NotificacaoResponse>(responseString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + responseMessage.StatusCode);
 
                 // A JSON "null" body deserializes to null. Throwing here routes it into the catch
                 // block, so the caller always receives an object.

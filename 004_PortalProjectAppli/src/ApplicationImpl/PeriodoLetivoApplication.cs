@@ -3,6 +3,7 @@ using PortalProject.Appli.ApplicationInterface;
 using PortalProject.Data.Business;
 using PortalProject.Data.Generic;
 using System;
+using System.Linq;
 using PortalProject.Data.BancoDeDados;
 using SQLite;
 using Xamarin.Forms;
@@ -29,10 +30,10 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 var periodostmp = Find(x => x.CodigoPeriodoLetivo == periodoLetivo.CodigoPeriodoLetivo);
-                if (periodostmp != null && periodostmp.GetEnumerator().Current != null)
-                    Update(periodoLetivo);
+                if (periodostmp != null && periodostmp.FirstOrDefault() != null)
+                    retorno = Update(periodoLetivo);
                 else
-                    Add(periodoLetivo);
+                    retorno = Add(periodoLetivo);
             }
             catch (Exception e)
             {

@@ -39,20 +39,22 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
 
-                var httpClient = new HttpClient(httpClientHandler);
+                using var httpClient = new HttpClient(httpClientHandler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
 
                 var solicitarServico = new Uri(url + uri);
                 var postJson = JsonConvert.SerializeObject(planoDeEnsinoRequest);
-                var content = new StringContent(postJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
-                // On a non-success status the empty response created above is returned, with no
-                // message.
+                using var content = new StringContent(postJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
+                // On a non-success status the status text is returned in Mensagem through the
+                // catch.
                 if (responseMessage.IsSuccessStatusCode)
                 {
                     Task<string> responseString = responseMessage.Content.ReadAsStringAsync();
                     response = JsonConvert.DeserializeObject<PlanoDeEnsinoResponse>(responseString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + responseMessage.StatusCode);
 
                 // A JSON "null" body gives a null response. Throwing here makes the catch block
                 // fill Mensagem.

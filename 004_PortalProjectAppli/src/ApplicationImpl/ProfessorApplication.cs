@@ -30,10 +30,10 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 var professortmp = Find(x => x.IdProfessor == professor.IdProfessor);
-                if (professortmp != null && professortmp.GetEnumerator().Current != null)
-                    Update(professor);
+                if (professortmp != null && professortmp.FirstOrDefault() != null)
+                    retorno = Update(professor);
                 else
-                    Add(professor);
+                    retorno = Add(professor);
             }
             catch (Exception e)
             {

@@ -32,20 +32,19 @@ namespace PortalProject.Appli.ApplicationImpl
         }
 
         /// <summary>
-        /// Replaces every local note with the server's copy. The local table is cleared first, so
-        /// an error after that point leaves it empty or partly filled.
+        /// Replaces every local note with the server's copy. The local table is cleared only once
+        /// the fetch has succeeded; an error while writing leaves it partly filled.
         /// </summary>
         public string SincronizarDadosAnotacao(AnotacaoRequest AnotacaoRequest)
         {
             string retorno = "";
             try
             {
-                anotacaoApplication.DeletaAll();
                 var valores = BuscarAnotacao(AnotacaoRequest);
-                // BuscarAnotacao never returns null, so this check always passes. "Sucesso" is
-                // returned even when the fetch failed, as long as Anotacoes can be enumerated.
-                if (valores != null)
+                // BuscarAnotacao never returns null; a failed fetch carries its error in Mensagem.
+                if (valores != null && String.IsNullOrEmpty(valores.Mensagem))
                 {
+                    anotacaoApplication.DeletaAll();
                     foreach (var myVar in valores.Anotacoes)
                     {
                         // The accumulated results of Add are not returned. The method reports only
@@ -86,20 +85,22 @@ namespace PortalProject.Appli.ApplicationImpl
                     Credentials = new NetworkCredential(user, pass),
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
-                var httpClient = new HttpClient(httpClientHandler);
+                using var httpClient = new HttpClient(httpClientHandler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var solicitarServico = new Uri(url + uri);
                 var postJson = JsonConvert.SerializeObject(AnotacaoRequest);
-                var content = new StringContent(postJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
+                using var content = new StringContent(postJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
 
 
-                // A non-success status returns the empty response created above, with no message.
+                // A non-success status returns its text in Mensagem through the catch.
                 if (responseMessage.IsSuccessStatusCode)
                 {
                     Task<string> responseString = responseMessage.Content.ReadAsStringAsync();
                     response = JsonConvert.DeserializeObject<AnotacaoResponse>(responseString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + responseMessage.StatusCode);
 
                 // A JSON "null" body is turned into an exception so that the caller always gets an
                 // object.
@@ -132,12 +133,12 @@ namespace PortalProject.Appli.ApplicationImpl
                     Credentials = new NetworkCredential(user, pass),
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
-                var httpClient = new HttpClient(httpClientHandler);
+                using var httpClient = new HttpClient(httpClientHandler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var solicitarServico = new Uri(url + uri);
                 var postJson = JsonConvert.SerializeObject(AnotacaoRequest);
-                var content = new StringContent(postJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
+                using var content = new StringContent(postJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
 
 
                 if (responseMessage.IsSuccessStatusCode)
@@ -145,6 +146,8 @@ namespace PortalProject.Appli.ApplicationImpl
                     Task<string> responseString = responseMessage.Content.ReadAsStringAsync();
                     response = JsonConvert.DeserializeObject<MessageResponse>(responseString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + responseMessage.StatusCode);
 
                 if (response == null) throw new System.Exception("Dados Inválidos.");
                 return response;
@@ -176,17 +179,19 @@ namespace PortalProject.Appli.ApplicationImpl
                     Credentials = new NetworkCredential(user, pass),
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
-                var httpClient = new HttpClient(httpClientHandler);
+                using var httpClient = new HttpClient(httpClientHandler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var solicitarServico = new Uri(url + uri);
                 var postJson = JsonConvert.SerializeObject(AnotacaoRequest);
-                var content = new StringContent(postJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
+                using var content = new StringContent(postJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
                 if (responseMessage.IsSuccessStatusCode)
                 {
                     Task<string> responseString = responseMessage.Content.ReadAsStringAsync();
                     response = JsonConvert.DeserializeObject<MessageResponse>(responseString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + responseMessage.StatusCode);
 
                 if (response == null) throw new System.Exception("Dados Inválidos.");
                 return response;
@@ -219,21 +224,23 @@ namespace PortalProject.Appli.ApplicationImpl
                     Credentials = new NetworkCredential(user, pass),
                     ClientCertificateOptions = ClientCertificateOption.Automatic,
                 };
-                var httpClient = new HttpClient(httpClientHandler);
+                using var httpClient = new HttpClient(httpClientHandler);
                 httpClient.MaxResponseContentBufferSize = 99999999;
                 var solicitarServico = new Uri(url + uri);
                 var postJson = JsonConvert.SerializeObject(AnotacaoRequest);
-                var content = new StringContent(postJson, Encoding.UTF8, "application/json");
-                HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
+                using var content = new StringContent(postJson, Encoding.UTF8, "application/json");
+                using HttpResponseMessage responseMessage = httpClient.PostAsync(solicitarServico, content).Result;
 
 
-                // On a non-success status the empty response created above is returned, with no
-                // message.
+                // On a non-success status the status text is returned in Mensagem through the
+                // catch.
                 if (responseMessage.IsSuccessStatusCode)
                 {
                     Task<string> responseString = responseMessage.Content.ReadAsStringAsync();
                     response = JsonConvert.DeserializeObject<MessageResponse>(responseString.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + responseMessage.StatusCode);
 
                 // A JSON "null" body gives a null response. Throwing here routes it into Mensagem.
                 if (response == null) throw new System.Exception("Dados Inválidos.");

@@ -50,7 +50,8 @@ namespace PortalProject.Appli.ApplicationImpl
             {
                 CursoResponse cursoResponse = BuscarCurso(autenticacao);
 
-                if (cursoResponse != null)
+                // A failed fetch carries its error in Mensagem and leaves local data untouched.
+                if (cursoResponse != null && String.IsNullOrEmpty(cursoResponse.Mensagem))
                 {
                     // With atualizacao true, local data is cleared before the new rows are
                     // written. The flag passed to LimparBanco decides how much is cleared; its
@@ -150,8 +151,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
         /// <summary>
         /// Replaces the locally stored courses and their terms with the list from the service.
-        /// Returns "Sucesso" or "Nenhum dado retornado.". On an exception it returns the text
-        /// collected from the Add calls so far, which can be empty.
+        /// Returns "Sucesso", "Nenhum dado retornado." (a failed fetch, which keeps the stored
+        /// rows) or the text of an exception.
         /// </summary>
         public string SincronizarDadosCursos(Autenticacao autenticacao)
         {
@@ -160,7 +161,7 @@ namespace PortalProject.Appli.ApplicationImpl
             {
                 CursosResponse cursoResponse = BuscarCursos(autenticacao);
 
-                if (cursoResponse != null)
+                if (cursoResponse != null && String.IsNullOrEmpty(cursoResponse.Mensagem))
                 {
                     // Both tables are emptied before any insert. A failure partway leaves only the
                     // courses and terms added before it.
@@ -184,9 +185,9 @@ namespace PortalProject.Appli.ApplicationImpl
                     return "Nenhum dado retornado.";
                 }
             }
-            catch
+            catch (Exception e)
             {
-                return ret;
+                return e.ToString();
             }
         }
 
@@ -210,7 +211,7 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 // Raises the buffer limit so large course payloads are not rejected. The limit is
                 // just under 100 MB.
                 client.MaxResponseContentBufferSize = 99999999;
@@ -219,18 +220,20 @@ namespace PortalProject.Appli.ApplicationImpl
 
                 string param = Newtonsoft.Json.JsonConvert.SerializeObject(autenticacao);
 
-                var content = new StringContent(param, Encoding.UTF8, "application/json");
+                using var content = new StringContent(param, Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
 
-                // On a non-success status the empty CursoResponse built above is returned as is,
-                // with no Mensagem set.
+                // On a non-success status the CursoResponse built above is returned with the
+                // status in Mensagem.
                 if (response.IsSuccessStatusCode)
                 {
                     var json = response.Content.ReadAsStringAsync();
 
                     cursoResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<CursoResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 if (cursoResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -239,6 +242,7 @@ namespace PortalProject.Appli.ApplicationImpl
             catch (Exception e)
             {
                 // Errors go back inside the response through Mensagem instead of being thrown.
+                if (cursoResponse == null) cursoResponse = new CursoResponse();
                 cursoResponse.Mensagem = e.ToString();
                 return cursoResponse;
             }
@@ -264,16 +268,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri uri = new Uri(api + method);
 
                 string param = Newtonsoft.Json.JsonConvert.SerializeObject(autenticacao);
 
-                var content = new StringContent(param, Encoding.UTF8, "application/json");
+                using var content = new StringContent(param, Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -283,6 +287,8 @@ namespace PortalProject.Appli.ApplicationImpl
                     // are left at their defaults.
                     cursosResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<CursosResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 if (cursosResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -292,6 +298,7 @@ namespace PortalProject.Appli.ApplicationImpl
             {
                 // The exception text is carried in Mensagem, so callers check that field for
                 // failures.
+                if (cursosResponse == null) cursosResponse = new CursosResponse();
                 cursosResponse.Mensagem = e.ToString();
                 return cursosResponse;
             }

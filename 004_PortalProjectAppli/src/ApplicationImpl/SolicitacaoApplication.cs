@@ -36,7 +36,7 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 // The buffer limit of just under 100 MB lets long lists load without the client
                 // refusing the body.
                 client.MaxResponseContentBufferSize = 99999999;
@@ -45,20 +45,22 @@ namespace PortalProject.Appli.ApplicationImpl
 
                 string param = Newtonsoft.Json.JsonConvert.SerializeObject(atendimentoRequest);
 
-                var content = new StringContent(param, Encoding.UTF8, "application/json");
+                using var content = new StringContent(param, Encoding.UTF8, "application/json");
 
                 // .Result waits on the async call. Any transport error comes back wrapped and ends
                 // in the catch below.
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
 
-                // With a non-success status the empty response made at the top is returned,
-                // without a message.
+                // With a non-success status the response made at the top is returned with the
+                // status in Mensagem.
                 if (response.IsSuccessStatusCode)
                 {
                     var json = response.Content.ReadAsStringAsync();
 
                     atendimentoResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<AtendimentoResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 // A null result from deserializing, such as a body of "null", is turned into an
                 // error here.
                 if (atendimentoResponse == null)
@@ -70,6 +72,7 @@ namespace PortalProject.Appli.ApplicationImpl
             {
                 // The full exception text, stack included, is placed in Mensagem for the caller to
                 // show or log.
+                if (atendimentoResponse == null) atendimentoResponse = new AtendimentoResponse();
                 atendimentoResponse.Mensagem = e.ToString();
                 return atendimentoResponse;
             }
@@ -95,13 +98,13 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri uri = new Uri(api + method);
 
                 // No parameters are sent. Every caller gets the same sector list.
-                HttpResponseMessage response = client.GetAsync(uri).Result;
+                using HttpResponseMessage response = client.GetAsync(uri).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -109,6 +112,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     setorResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<SetorResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 if (setorResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -116,6 +121,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception e)
             {
+                if (setorResponse == null) setorResponse = new SetorResponse();
                 setorResponse.Mensagem = e.ToString();
                 return setorResponse;
             }
@@ -140,18 +146,18 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri uri = new Uri(api + method);
 
                 string param = Newtonsoft.Json.JsonConvert.SerializeObject(solicitacaoRequest);
 
-                var content = new StringContent(param, Encoding.UTF8, "application/json");
+                using var content = new StringContent(param, Encoding.UTF8, "application/json");
 
                 // The request object is serialized with Newtonsoft defaults, so the property names
                 // must match what the service expects.
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -159,6 +165,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     solicitacaoResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<SolicitacaoResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 if (solicitacaoResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -166,6 +174,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception e)
             {
+                if (solicitacaoResponse == null) solicitacaoResponse = new SolicitacaoResponse();
                 solicitacaoResponse.Mensagem = e.ToString();
                 return solicitacaoResponse;
             }
@@ -190,14 +199,14 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri uri = new Uri(api + method);
 
                 // As with the sectors, no body is sent and the result is the same for every
                 // caller.
-                HttpResponseMessage response = client.GetAsync(uri).Result;
+                using HttpResponseMessage response = client.GetAsync(uri).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -205,6 +214,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     tipoResultadoAvResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TipoResultadoAvResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 if (tipoResultadoAvResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -212,6 +223,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception e)
             {
+                if (tipoResultadoAvResponse == null) tipoResultadoAvResponse = new TipoResultadoAvResponse();
                 tipoResultadoAvResponse.Mensagem = e.ToString();
                 return tipoResultadoAvResponse;
             }
@@ -236,16 +248,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri uri = new Uri(api + method);
 
                 string param = Newtonsoft.Json.JsonConvert.SerializeObject(tipoSolicitacaoRequest);
 
-                var content = new StringContent(param, Encoding.UTF8, "application/json");
+                using var content = new StringContent(param, Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -253,6 +265,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     tipoSolicitacaoResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TipoSolicitacaoResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 if (tipoSolicitacaoResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -260,6 +274,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception e)
             {
+                if (tipoSolicitacaoResponse == null) tipoSolicitacaoResponse = new TipoSolicitacaoResponse();
                 tipoSolicitacaoResponse.Mensagem = e.ToString();
                 return tipoSolicitacaoResponse;
             }
@@ -285,18 +300,18 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri uri = new Uri(api + method);
 
                 string param = Newtonsoft.Json.JsonConvert.SerializeObject(solicitacaoFinalizarRequest);
 
-                var content = new StringContent(param, Encoding.UTF8, "application/json");
+                using var content = new StringContent(param, Encoding.UTF8, "application/json");
 
                 // The reply is parsed only when the status is a success. Otherwise the caller gets
-                // an empty MensagemResponse and has to treat missing content as a failure.
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                // a MensagemResponse with the status in Mensagem.
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -304,6 +319,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mensagemResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<MensagemResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 if (mensagemResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -311,6 +328,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception e)
             {
+                if (mensagemResponse == null) mensagemResponse = new MensagemResponse();
                 mensagemResponse.Mensagem = e.ToString();
                 return mensagemResponse;
             }
@@ -336,18 +354,18 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri uri = new Uri(api + method);
 
                 string param = Newtonsoft.Json.JsonConvert.SerializeObject(solicitacaoRegistroRequest);
 
-                var content = new StringContent(param, Encoding.UTF8, "application/json");
+                using var content = new StringContent(param, Encoding.UTF8, "application/json");
 
                 // A timeout or a dropped connection surfaces here as an AggregateException from
                 // .Result. Its text goes into Mensagem.
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -355,6 +373,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mensagemResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<MensagemResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
                 if (mensagemResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -362,6 +382,7 @@ namespace PortalProject.Appli.ApplicationImpl
             }
             catch (Exception e)
             {
+                if (mensagemResponse == null) mensagemResponse = new MensagemResponse();
                 mensagemResponse.Mensagem = e.ToString();
                 return mensagemResponse;
             }
@@ -387,16 +408,16 @@ namespace PortalProject.Appli.ApplicationImpl
                     ClientCertificateOptions = ClientCertificateOption.Manual
                 };
 
-                HttpClient client = new HttpClient(authenticationHandler);
+                using HttpClient client = new HttpClient(authenticationHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
                 Uri uri = new Uri(api + method);
 
                 string param = Newtonsoft.Json.JsonConvert.SerializeObject(solicitacaoRetornarRequest);
 
-                var content = new StringContent(param, Encoding.UTF8, "application/json");
+                using var content = new StringContent(param, Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = client.PostAsync(uri, content).Result;
+                using HttpResponseMessage response = client.PostAsync(uri, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -404,9 +425,10 @@ namespace PortalProject.Appli.ApplicationImpl
 
                     mensagemResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<MensagemResponse>(json.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
-                // Only a null deserialized body is treated as invalid. A non-success status still
-                // returns the empty object.
+                // A null deserialized body is treated as invalid, as a non-success status is above.
                 if (mensagemResponse == null)
                     throw new Exception("Dados Inválidos.");
 
@@ -416,6 +438,7 @@ namespace PortalProject.Appli.ApplicationImpl
             {
                 // Callers learn of failures only through this Mensagem text, since the method
                 // never throws.
+                if (mensagemResponse == null) mensagemResponse = new MensagemResponse();
                 mensagemResponse.Mensagem = e.ToString();
                 return mensagemResponse;
             }

@@ -145,8 +145,8 @@ namespace PortalProject.Appli.ApplicationImpl
         /// <returns></returns>
         private RMResponse AtualizarNumRegistroRM(Autenticacao autenticacao)
         {
-            // Starts non-null, so a non-success status returns this empty response without
-            // reaching the null check below.
+            // Starts non-null; a non-success status is thrown before the null check below and
+            // comes back in Mensagem.
             var retorno = new RMResponse();
 
             try
@@ -159,7 +159,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 var myHandler = new HttpClientHandler();
                 myHandler.Credentials = new NetworkCredential(userName, passWord);
                 myHandler.ClientCertificateOptions = ClientCertificateOption.Automatic;
-                var client = new HttpClient(myHandler);
+                using var client = new HttpClient(myHandler);
 
 
                 // Caps the buffered reply at 99,999,999 bytes, about 95 MB.
@@ -168,15 +168,17 @@ namespace PortalProject.Appli.ApplicationImpl
 
 
                 var jsonObj = JsonConvert.SerializeObject(autenticacao);
-                var jsonStr = new StringContent(jsonObj, Encoding.UTF8, "application/json");
+                using var jsonStr = new StringContent(jsonObj, Encoding.UTF8, "application/json");
 
-                var response2 = client.PostAsync(uri, jsonStr).Result;
+                using var response2 = client.PostAsync(uri, jsonStr).Result;
 
                 if (response2.IsSuccessStatusCode)
                 {
                     var conteudo = response2.Content.ReadAsStringAsync();
                     retorno = JsonConvert.DeserializeObject<RMResponse>(conteudo.Result);
                 }
+                else
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response2.StatusCode);
 
                 // Only null when the body deserializes to null, such as a literal JSON null.
                 if (retorno == null) throw new Exception("Dados Inválidos.");

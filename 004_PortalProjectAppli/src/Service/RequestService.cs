@@ -15,15 +15,15 @@ namespace PortalProject.Appli.Service
         {
             try
             {
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 // Replies over 256000 bytes make the read fail, and that failure ends up as a null
                 // result.
                 httpClient.MaxResponseContentBufferSize = 256000;
                 var paramString = JsonConvert.SerializeObject(parameter);
-                HttpContent content = new StringContent(paramString, Encoding.UTF8, "application/json");
+                using HttpContent content = new StringContent(paramString, Encoding.UTF8, "application/json");
                 // The method name is appended with no separator, so url has to end with "/".
                 Uri end = new Uri(url + method);
-                var response = httpClient.PostAsync(end, content).Result;
+                using var response = httpClient.PostAsync(end, content).Result;
 
                 if (response.IsSuccessStatusCode)
                 {

@@ -1,4 +1,6 @@
 using Launcher;
+using PortalProject.Appli.Factory;
+using PortalProject.Appli.ServiceRequest;
 using PortalProject.Data.Business;
 using PortalProject.Paginas.AulaPaginas;
 using PortalProject.Paginas.MaterialPaginas;
@@ -111,6 +113,20 @@ namespace PortalProject.Tests
                 Assert.Equal(esperadas, Aluno(app).Materiais().First(m => m.CodigoMaterial == 61001).Anotacoes.Select(n => n.Descricao));
                 if (!online)
                     Assert.Equal(esperadas, app.Banco.Table<Anotacao>().Where(n => n.CodigoMaterial == 61001).Select(n => n.Descricao));
+            }
+        }
+
+        [Fact]
+        public void SincronismoDasAnotacoesQueFalhaMantemAsLocais()
+        {
+            using (var app = new Aplicativo())
+            {
+                app.EntrarESalvar(false);
+                app.Servidor.Parar();
+
+                var pedido = new AnotacaoRequest { autenticacao = { NumRegistroRM = Aplicativo.RA } };
+                Assert.Equal("Não houve nenhum retorno", FactoryApplication.GetInstance().getSincronizarAnotacaoApplication().SincronizarDadosAnotacao(pedido));
+                Assert.Equal(2, app.Banco.Table<Anotacao>().Count());
             }
         }
 

@@ -94,6 +94,28 @@ namespace PortalProject.Tests
         }
 
         [Fact]
+        public void SincronismoQueNaoAlcancaOServidorMantemOsDadosGuardados()
+        {
+            using (var app = new Aplicativo())
+            {
+                app.EntrarESalvar(false);
+                Tela.TocarMenu("NOTAS");
+                Tela.Tocar("sincronizacao.png");
+                Tela.Escolher("pkCurso", "Especialização em Engenharia de Software");
+                app.Servidor.Parar();
+                Tela.Tocar("Salvar");
+
+                Assert.Equal("Nenhum dado retornado.", app.UltimoAlerta);
+                Assert.Equal(3, app.Banco.Table<Disciplina>().Count());
+
+                // The course list fails too: Configurações keeps the stored courses and terms.
+                Tela.TocarMenu("CONFIGURAÇÕES");
+                Assert.Equal("Nenhum dado retornado.", app.UltimoAlerta);
+                Assert.Equal(new[] { 2, 3 }, new[] { app.Banco.Table<Curso>().Count(), app.Banco.Table<PeriodoLetivo>().Count() });
+            }
+        }
+
+        [Fact]
         public void SincronismoOnlineTrocaOPeriodoSemPerguntarNemGuardarDados()
         {
             using (var app = new Aplicativo())
