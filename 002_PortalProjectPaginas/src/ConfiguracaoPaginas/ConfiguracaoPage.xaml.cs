@@ -181,6 +181,13 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
             minhaConexao = CrossConnectivity.Current.IsConnected;
             if (minhaConexao.Equals(true))
             {
+                // With no course list loaded (a failed sync) nothing is chosen, and the saved
+                // choice must not be deleted.
+                if (myCurso == null || myPeriodo == null)
+                {
+                    await DisplayAlert("Alerta", "Selecione o curso e o período letivo.", "OK");
+                    return;
+                }
                 ICursoPeriodoApplication configuracaoApplication = FactoryApplication.GetInstance().getCursoPeriodoApplication();
                 // Delete all records before adding, so exactly one CursoPeriodo exists.
                 // ConsultarControleOnline reads it with First.

@@ -208,6 +208,12 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
             minhaConexao = Plugin.Connectivity.CrossConnectivity.Current.IsConnected;
             if (minhaConexao.Equals(true))
             {
+                //Sem a lista de cursos (sincronismo que falhou) nada foi escolhido, e o Curso/Periodo salvo não pode ser apagado
+                if (myCurso == null || myPeriodo == null)
+                {
+                    await this.DisplayAlert("Alerta", "Selecione o curso e o período letivo.", "OK");
+                    return;
+                }
 
                 //Atualiza as configurações de Curso+Período na tela
                 #region Atualiza as informações de Curso/Periodo

@@ -112,6 +112,26 @@ namespace PortalProject.Tests
             }
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SemCursosDoServidorSalvarAvisaENaoApagaAEscolha(bool popup)
+        {
+            using (var app = new Aplicativo())
+            {
+                app.EntrarESalvar(true);
+                // The server is down: the sync of the course list brings none.
+                app.Servidor.Parar();
+                Tela.TocarMenu(popup ? "NOTAS" : "CONFIGURAÇÕES");
+                if (popup)
+                    Tela.Tocar("sincronizacao.png");
+                Tela.Tocar("Salvar");
+
+                Assert.Equal("Selecione o curso e o período letivo.", app.UltimoAlerta);
+                Assert.Equal("SI", app.Banco.Table<CursoPeriodo>().Single().CodigoCurso);
+            }
+        }
+
         [Fact]
         public void CadaEntradaDoMenuAbreSuaPaginaESemConexaoAsDaRedeAvisam()
         {
