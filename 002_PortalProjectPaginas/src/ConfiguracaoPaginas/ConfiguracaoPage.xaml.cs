@@ -226,7 +226,9 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
                     myIndicator.IsVisible = true;
                     myIndicator.IsRunning = true;
                     Autenticacao autenticacao = new Autenticacao();
-                    // myUser is assigned only in SincronizarCursos, on its connected branch.
+                    // Read here, since SincronizarCursos assigns myUser only on its connected branch
+                    // and the page may have been opened offline.
+                    myUser = FactoryApplication.GetInstance().getUsuarioApplication().GetAll().ToList().First();
                     autenticacao.NumRegistroRM = myUser.NumRegistroRM;
                     autenticacao.CodigoCurso = cursoPeriodo.CodigoCurso;
                     autenticacao.PeriodoLetivo = cursoPeriodo.CodigoPeriodoLetivo;

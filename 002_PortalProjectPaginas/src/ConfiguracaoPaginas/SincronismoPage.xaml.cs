@@ -264,6 +264,8 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
                         myIndicator.IsRunning = true;
                         //Sincronizar as informações de Disciplina
                         Autenticacao Autenticacao = new Autenticacao();
+                        //Lido aqui, pois SincronizarCursos só o carrega quando conectado e o popup pode ter sido aberto sem conexão
+                        myUser = FactoryApplication.GetInstance().getUsuarioApplication().GetAll().First();
                         Autenticacao.NumRegistroRM = myUser.NumRegistroRM;
                         Autenticacao.CodigoCurso = cursoPeriodo.CodigoCurso;
                         Autenticacao.PeriodoLetivo = cursoPeriodo.CodigoPeriodoLetivo;

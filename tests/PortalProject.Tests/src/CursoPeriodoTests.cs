@@ -115,6 +115,28 @@ namespace PortalProject.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
+        public void AbertaSemConexaoESalvaOfflineComConexaoSincronizaOPeriodo(bool popup)
+        {
+            using (var app = new Aplicativo())
+            {
+                app.EntrarESalvar(false);
+                Tela.ModoAviao(true);
+                Tela.TocarMenu(popup ? "NOTAS" : "CONFIGURAÇÕES");
+                if (popup)
+                    Tela.Tocar("sincronizacao.png");
+                Tela.ModoAviao(false);
+                Tela.Escolher("pkCurso", "Especialização em Engenharia de Software");
+                Tela.Tocar("Salvar");
+
+                Assert.IsType(popup ? typeof(NotaPage) : typeof(DisciplinaPage), Tela.Pagina);
+                Assert.Equal("EP", app.Banco.Table<CursoPeriodo>().Single().CodigoCurso);
+                Assert.Equal("EP101", app.Banco.Table<Disciplina>().Single().CodigoDisciplina);
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
         public void SemCursosDoServidorSalvarAvisaENaoApagaAEscolha(bool popup)
         {
             using (var app = new Aplicativo())
