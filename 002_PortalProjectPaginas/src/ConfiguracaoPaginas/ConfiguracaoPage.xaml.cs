@@ -235,7 +235,7 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
                     ISincronizarApplication sincronizarApplication = FactoryApplication.GetInstance().getSincronizarApplication();
                     // The full course sync runs on a worker thread, keeping the indicator
                     // animated. Navigation happens only when it returns "Sucesso"; otherwise the
-                    // returned text is shown as the alert message.
+                    // form comes back as it was and the returned text is shown as the alert message.
                     var retorno = await Task.Run(() => sincronizarApplication.SincronizarDadosCurso(autenticacao, true));
                     if (retorno.Equals("Sucesso"))
                     {
@@ -247,6 +247,12 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
                     }
                     else
                     {
+                        myIndicator.IsVisible = false;
+                        myIndicator.IsRunning = false;
+                        slConteudo.IsVisible = true;
+                        btnSalvarConfig.IsVisible = true;
+                        // The page opened after login has no navigation bar.
+                        NavigationPage.SetHasNavigationBar(this, !PosLogin);
                         await DisplayAlert("Alerta", retorno, "OK");
                     }
                 }

@@ -134,6 +134,22 @@ namespace PortalProject.Tests
             }
         }
 
+        [Fact]
+        public void SincronismoOfflineQueFalhaDevolveOFormulario()
+        {
+            using (var app = new Aplicativo())
+            {
+                app.Entrar();
+                Tela.Alternar("swOffline");
+                app.Servidor.Parar();
+                Tela.Tocar("Salvar");
+
+                var tela = Tela.Texto();
+                Assert.Contains("[swOffline: ligado]", tela);
+                Assert.Contains("<Salvar>", tela);
+            }
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
