@@ -23,6 +23,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
         private ISolicitacaoApplication solicitacaoApplication;
         private List<MArquivo> Arquivos;
         private IAnexoApplication anexoApplication;
+        private Boolean registrada;
 
         public UniSolicitacaoAnexoPage()
         {
@@ -87,9 +88,17 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
                 return;
             }
 
-            // Not awaited: RegistrarSolicitacao is async void, so this handler returns at once and
-            // exceptions raised there are not caught here.
-            RegistrarSolicitacao();
+            // Once the request is registered, a new tap only sends the attachments again.
+            // Not awaited: both are async void, so this handler returns at once and exceptions
+            // raised there are not caught here.
+            if (registrada)
+            {
+                AnexarArquivos();
+            }
+            else
+            {
+                RegistrarSolicitacao();
+            }
         }
 
         private async void RegistrarSolicitacao()
@@ -120,6 +129,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
                 {
                     // Attachments are sent only after the request registers successfully, and
                     // connectivity is checked again because the first call may have taken time.
+                    registrada = true;
                     AnexarArquivos();
                 }
                 else

@@ -39,6 +39,12 @@ namespace PortalServer
         /// </summary>
         public DadosPortal Dados { get; private set; }
 
+        /// <summary>
+        /// Paths (as in rotas, without the verb) that answer with the route's error shape, as a
+        /// service that fails would; tests fill it.
+        /// </summary>
+        public HashSet<string> Recusadas { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
         public ServidorPortal(string caminhoDados)
         {
             Dados = JsonConvert.DeserializeObject<DadosPortal>(File.ReadAllText(caminhoDados));
@@ -103,7 +109,7 @@ namespace PortalServer
                 lock (Dados)
                 {
                     object resposta;
-                    try { resposta = rota.Item2(corpo); }
+                    try { resposta = Recusadas.Contains(caminho) ? RespostaDeErro(rota.Item1, "Serviço indisponível.") : rota.Item2(corpo); }
                     catch (Exception erro) { resposta = RespostaDeErro(rota.Item1, erro.Message); }
                     json = JsonConvert.SerializeObject(resposta, Configuracao);
                 }

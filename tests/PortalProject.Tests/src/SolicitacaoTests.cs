@@ -93,6 +93,30 @@ namespace PortalProject.Tests
         }
 
         [Fact]
+        public void AnexoQueFalhaEEnviadoDeNovoSemRegistrarOutraVez()
+        {
+            using (var app = new Aplicativo())
+            {
+                AbrirSolicitacoes(app);
+                PreencherRegistro("Secretaria Acadêmica", "Revisão de nota", "Revisão da P2", "Segue a prova.");
+                Tela.Tocar("Salvar Com Anexo");
+                var caminho = Path.Combine(app.Pasta, "prova2.pdf");
+                File.WriteAllBytes(caminho, new byte[] { 37, 80, 68, 70, 45 });
+                Tela.EscolherArquivo(caminho);
+                Tela.Tocar("Adicionar Arquivo");
+                app.Servidor.Recusadas.Add("UniSolicitacaoService/UniSolicitacao/Anexo");
+                Tela.Tocar("Salvar");
+                Assert.Equal("Erro ao anexar arquivos a solicitação: Serviço indisponível.", app.UltimoAlerta);
+                app.Servidor.Recusadas.Clear();
+                Tela.Tocar("Salvar");
+
+                Assert.Equal("Solicitação registrada com sucesso.", app.UltimoAlerta);
+                Assert.Equal(6, app.Servidor.Dados.Solicitacoes.Count);
+                Assert.Equal("S", app.Servidor.Dados.Solicitacoes.Last().IndicadorAnexo);
+            }
+        }
+
+        [Fact]
         public void CampoFaltandoRecebeOAlertaDaPagina()
         {
             using (var app = new Aplicativo())
