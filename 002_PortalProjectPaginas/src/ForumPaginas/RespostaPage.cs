@@ -58,16 +58,18 @@ namespace PortalProject.Paginas.ForumPaginas
             {
                 // The literal goes first so a null tipoMensagem falls to insert instead of
                 // throwing.
+                // The button stays disabled until the request finishes, so a second tap sends
+                // nothing.
+                btnEnviar.IsEnabled = false;
                 if ("Editar".Equals(tipoMensagem))
                 {
-                    // Not awaited, so OnClickEnviar returns before the request finishes and the
-                    // button stays usable.
-                    EditarMensagem();
+                    await EditarMensagem();
                 }
                 else
                 {
-                    InserirMensagem();
+                    await InserirMensagem();
                 }
+                btnEnviar.IsEnabled = true;
             }
             else
             {
@@ -75,7 +77,7 @@ namespace PortalProject.Paginas.ForumPaginas
             }
         }
 
-        async void EditarMensagem()
+        async Task EditarMensagem()
         {
             IUsuarioApplication myUsuarioApplication = FactoryApplication.GetInstance().getUsuarioApplication();
             // First() throws if the local user store is empty.
@@ -102,7 +104,7 @@ namespace PortalProject.Paginas.ForumPaginas
             }
         }
 
-        async void InserirMensagem()
+        async Task InserirMensagem()
         {
             IUsuarioApplication myUsuarioApplication = FactoryApplication.GetInstance().getUsuarioApplication();
             Usuario myUser = myUsuarioApplication.GetAll().ToList().First();

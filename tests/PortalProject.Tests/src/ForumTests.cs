@@ -1,9 +1,12 @@
+using Android.App;
 using Launcher;
 using PortalProject.Appli.Factory;
 using PortalProject.Appli.ServiceRequest;
 using PortalProject.Appli.ViewModel;
 using PortalProject.Paginas.ForumPaginas;
 using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace PortalProject.Tests
@@ -80,6 +83,24 @@ namespace PortalProject.Tests
                 Assert.Equal("Obrigado, editado.", app.Servidor.Dados.Topicos.Single(t => t.IdTopico == 3).Mensagem);
                 Assert.Contains("- João Pedro da Silva | Obrigado, editado.", Tela.Texto());
                 Assert.Equal(8, app.Servidor.Dados.Topicos.Count);
+            }
+        }
+
+        [Fact]
+        public void DoisToquesEmEnviarMandamUmaSoResposta()
+        {
+            using (var app = new Aplicativo())
+            {
+                AbrirTopico(app);
+                Tela.Tocar("Adicionar Topico");
+                Tela.Digitar("edtMensagem", "Resposta com dois toques");
+                var enviar = Tela.Pagina.FindByName<Button>("btnEnviar");
+                // The second tap comes before the answer to the first.
+                Sistema.Principal.Executar(() => { ((IButtonController)enviar).SendClicked(); ((IButtonController)enviar).SendClicked(); });
+                Plataforma.Aguardar();
+
+                Assert.Equal(7, app.Servidor.Dados.Topicos.Count);
+                Assert.IsType<TopicoDetalhePage>(Tela.Pagina);
             }
         }
 
