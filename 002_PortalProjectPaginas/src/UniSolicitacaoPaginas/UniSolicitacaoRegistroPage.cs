@@ -136,6 +136,8 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
                 pkTipoSolicitacao.SelectedIndex = -1;
             }
             pkTipoSolicitacao.Items.Clear();
+            // The previous sector's type does not belong to this one.
+            idTipoSolicitacao = 0;
 
             foreach (var obj in retorno.TiposSolicitacao)
             {
@@ -145,7 +147,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
 
             // Selecting index 0 fires OnSelectTipoSolicitacao, so idTipoSolicitacao is filled with
             // the first type of the new list without the user touching the picker. On an empty
-            // list the handler sees -1 and keeps the previous sector's type id.
+            // list the handler sees -1 and no type stays chosen.
             pkTipoSolicitacao.SelectedIndex = 0;
         }
 

@@ -141,6 +141,21 @@ namespace PortalProject.Tests
         }
 
         [Fact]
+        public void SetorSemTiposNaoLevaOTipoDoSetorAnterior()
+        {
+            using (var app = new Aplicativo())
+            {
+                AbrirSolicitacoes(app);
+                PreencherRegistro("Financeiro", "Segunda via de boleto", "Ouvidoria", "Reclamação.");
+                Tela.Escolher("pkSetor", "Ouvidoria");
+                Tela.Tocar("Salvar Sem Anexo");
+
+                Assert.Equal("Selecione o tipo de solicitação.", app.UltimoAlerta);
+                Assert.Equal(5, app.Servidor.Dados.Solicitacoes.Count);
+            }
+        }
+
+        [Fact]
         public void AnexoRecusaNenhumArquivoArquivoVazioEArquivoDe15MB()
         {
             using (var app = new Aplicativo())
