@@ -87,15 +87,19 @@ namespace PortalProject.Paginas.DisciplinaPaginas
                     App.sincronizar = false;
                     myIndicator.IsVisible = false;
                     myIndicator.IsRunning = false;
-                    Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
+                    Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, true);
                     slConteudo.IsVisible = true;
                     // Calls OnAppearing directly to reload the list from the freshly synced data.
                     OnAppearing();
                 }
                 else
                 {
-                    // On failure the indicator keeps running and the content stays hidden; the
+                    // On failure the indicator stops and the bar and content come back; the
                     // returned text is shown as the alert message.
+                    myIndicator.IsVisible = false;
+                    myIndicator.IsRunning = false;
+                    Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, true);
+                    slConteudo.IsVisible = true;
                     await DisplayAlert("Alerta", retorno, "OK");
                 }
             }
@@ -119,7 +123,7 @@ namespace PortalProject.Paginas.DisciplinaPaginas
         private void ListarOffline()//Metodo local da lista de disciplinas.
         {
             slConteudo.IsVisible = true;
-            // Restores the navigation bar that sync hides; only the offline path does this.
+            // Restores the navigation bar that sync hides.
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, true);
             IDisciplinaApplication disciplinaApplication = FactoryApplication.GetInstance().getDisciplinaApplication();
             var listaLocal = disciplinaApplication.RetornaDisciplinas().ToList();
