@@ -169,10 +169,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
 
                 if (retorno.Mensagem.Equals("Sucesso"))
                 {
-                    // The page is popped before the success alert is awaited, so the alert is
-                    // shown by this page after it has left the navigation stack.
-                    await Navigation.PopAsync();
+                    // The success alert is awaited while this page is still on the navigation
+                    // stack, then the page is popped.
                     await DisplayAlert("Alerta", "Solicitação registrada com sucesso.", "OK");
+                    await Navigation.PopAsync();
                 }
                 else
                 {

@@ -156,10 +156,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
                 // server or not, is shown as is.
                 if (retorno.Mensagem.Equals("Sucesso"))
                 {
-                    // The page is popped before the alert, so the success message appears over the
-                    // previous page.
-                    await Navigation.PopAsync();
+                    // The success message is shown while the page is still on the stack, then the
+                    // page is popped.
                     await DisplayAlert("Alerta", "Solicitação finalizada com sucesso.", "OK");
+                    await Navigation.PopAsync();
                 }
                 else
                 {

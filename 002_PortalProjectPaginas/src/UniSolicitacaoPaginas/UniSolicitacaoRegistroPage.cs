@@ -281,10 +281,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
                 // "Sucesso"; a null Mensagem here throws instead of alerting.
                 if (retorno.Mensagem.Equals("Sucesso"))
                 {
-                    // The page is popped before the confirmation alert is awaited, so the alert is
-                    // raised from a page that is no longer on the stack.
-                    await Navigation.PopAsync();
+                    // The confirmation alert is awaited while the page is still on the stack, then
+                    // the page is popped.
                     await DisplayAlert("Alerta", "Solicitação registrada com sucesso.", "OK");
+                    await Navigation.PopAsync();
                 }
                 else
                 {

@@ -92,10 +92,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
                 // other message is shown to the user as the reason.
                 if (retorno.Mensagem.Equals("Sucesso"))
                 {
-                    // The page is closed before the confirmation, so the alert appears over the
-                    // previous page.
-                    await Navigation.PopAsync();
+                    // The confirmation is shown while the page is still on the stack, then the
+                    // page is closed.
                     await DisplayAlert("Alerta", "Solicitação retornada com sucesso.", "OK");
+                    await Navigation.PopAsync();
                 }
                 else
                 {
