@@ -120,6 +120,8 @@ namespace PortalProject.Paginas.AulaPaginas
                     // shown to the user as the failure reason.
                     if (result.Equals("Sucesso"))
                     {
+                        // The access is registered once; coming back to this page does not repeat it.
+                        aulaS.IndicadorAcesso = "S";
                         if (cursoPeriodo.ControleOnline.Equals("On"))
                         {
                             DetalharAula();
