@@ -111,8 +111,8 @@ namespace PortalProject.Paginas.HorarioPaginas {
                 myIndicator.IsVisible = false;
                 myIndicator.IsRunning = false;
 
-                // A non-empty Message is treated as failure, and the list and label are left
-                // unchanged with no alert.
+                // A non-empty Message is treated as failure: the list and label are left
+                // unchanged and the message is shown.
                 if (myHorarios.Message.Equals("")) {
                     var result = myHorarios.All;
 
@@ -122,6 +122,8 @@ namespace PortalProject.Paginas.HorarioPaginas {
                     } else {
                         lista_horarios.ItemsSource = result;
                     }
+                } else {
+                    await DisplayAlert("Alerta", myHorarios.Message, "OK");
                 }
             } else {
                 await DisplayAlert("Alerta", "Sem conexão com a internet.", "OK");
