@@ -86,7 +86,9 @@ namespace PortalProject.Paginas.NotificacaoPaginas
             }
             else
             {
-                // When offline the indicator keeps running and the content stays hidden.
+                myIndicator.IsVisible = false;
+                myIndicator.IsRunning = false;
+                slConteudo.IsVisible = true;
                 await DisplayAlert("Alerta", "Sem conexão com a internet", "OK");
                 return;
             }
