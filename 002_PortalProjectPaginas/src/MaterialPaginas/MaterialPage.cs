@@ -452,7 +452,7 @@ namespace PortalProject.Paginas.MaterialPaginas
                         {
                             // Connectivity is read again because the insert may take long enough
                             // for the connection to drop. If it is lost here, the progress
-                            // indicator stays visible and the list stays hidden.
+                            // indicator stops and the list and player height come back.
                             minhaConexao = CrossConnectivity.Current.IsConnected;
 
                             if (minhaConexao.Equals(true))
@@ -489,6 +489,14 @@ namespace PortalProject.Paginas.MaterialPaginas
                             }
                             else
                             {
+                                HideProgress();
+                                lista_anotacoes.IsVisible = true;
+
+                                if (!cursoPeriodo.ControleOnline.Equals("On"))
+                                {
+                                    wvMaterial.HeightRequest = 300;
+                                }
+
                                 await DisplayAlert("Alerta", "Sem conexão com a internet!", "OK");
                             }
                         }
