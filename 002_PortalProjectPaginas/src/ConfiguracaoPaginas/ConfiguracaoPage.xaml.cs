@@ -181,6 +181,13 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
             minhaConexao = CrossConnectivity.Current.IsConnected;
             if (minhaConexao.Equals(true))
             {
+                // With no course list loaded (a failed sync) nothing is chosen, and the saved
+                // choice must not be deleted.
+                if (myCurso == null || myPeriodo == null)
+                {
+                    await DisplayAlert("Alerta", "Selecione o curso e o período letivo.", "OK");
+                    return;
+                }
                 ICursoPeriodoApplication configuracaoApplication = FactoryApplication.GetInstance().getCursoPeriodoApplication();
                 // Delete all records before adding, so exactly one CursoPeriodo exists.
                 // ConsultarControleOnline reads it with First.
@@ -219,14 +226,16 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
                     myIndicator.IsVisible = true;
                     myIndicator.IsRunning = true;
                     Autenticacao autenticacao = new Autenticacao();
-                    // myUser is assigned only in SincronizarCursos, on its connected branch.
+                    // Read here, since SincronizarCursos assigns myUser only on its connected branch
+                    // and the page may have been opened offline.
+                    myUser = FactoryApplication.GetInstance().getUsuarioApplication().GetAll().ToList().First();
                     autenticacao.NumRegistroRM = myUser.NumRegistroRM;
                     autenticacao.CodigoCurso = cursoPeriodo.CodigoCurso;
                     autenticacao.PeriodoLetivo = cursoPeriodo.CodigoPeriodoLetivo;
                     ISincronizarApplication sincronizarApplication = FactoryApplication.GetInstance().getSincronizarApplication();
                     // The full course sync runs on a worker thread, keeping the indicator
                     // animated. Navigation happens only when it returns "Sucesso"; otherwise the
-                    // returned text is shown as the alert message.
+                    // form comes back as it was and the returned text is shown as the alert message.
                     var retorno = await Task.Run(() => sincronizarApplication.SincronizarDadosCurso(autenticacao, true));
                     if (retorno.Equals("Sucesso"))
                     {
@@ -238,6 +247,12 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
                     }
                     else
                     {
+                        myIndicator.IsVisible = false;
+                        myIndicator.IsRunning = false;
+                        slConteudo.IsVisible = true;
+                        btnSalvarConfig.IsVisible = true;
+                        // The page opened after login has no navigation bar.
+                        NavigationPage.SetHasNavigationBar(this, !PosLogin);
                         await DisplayAlert("Alerta", retorno, "OK");
                     }
                 }

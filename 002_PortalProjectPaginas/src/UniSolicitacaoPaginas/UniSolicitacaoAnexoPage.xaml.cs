@@ -23,6 +23,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
         private ISolicitacaoApplication solicitacaoApplication;
         private List<MArquivo> Arquivos;
         private IAnexoApplication anexoApplication;
+        private Boolean registrada;
 
         public UniSolicitacaoAnexoPage()
         {
@@ -87,9 +88,17 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
                 return;
             }
 
-            // Not awaited: RegistrarSolicitacao is async void, so this handler returns at once and
-            // exceptions raised there are not caught here.
-            RegistrarSolicitacao();
+            // Once the request is registered, a new tap only sends the attachments again.
+            // Not awaited: both are async void, so this handler returns at once and exceptions
+            // raised there are not caught here.
+            if (registrada)
+            {
+                AnexarArquivos();
+            }
+            else
+            {
+                RegistrarSolicitacao();
+            }
         }
 
         private async void RegistrarSolicitacao()
@@ -120,6 +129,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
                 {
                     // Attachments are sent only after the request registers successfully, and
                     // connectivity is checked again because the first call may have taken time.
+                    registrada = true;
                     AnexarArquivos();
                 }
                 else
@@ -159,10 +169,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
 
                 if (retorno.Mensagem.Equals("Sucesso"))
                 {
-                    // The page is popped before the success alert is awaited, so the alert is
-                    // shown by this page after it has left the navigation stack.
-                    await Navigation.PopAsync();
+                    // The success alert is awaited while this page is still on the navigation
+                    // stack, then the page is popped.
                     await DisplayAlert("Alerta", "Solicitação registrada com sucesso.", "OK");
+                    await Navigation.PopAsync();
                 }
                 else
                 {

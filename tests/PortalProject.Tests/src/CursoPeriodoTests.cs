@@ -134,6 +134,64 @@ namespace PortalProject.Tests
             }
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AbertaSemConexaoESalvaOfflineComConexaoSincronizaOPeriodo(bool popup)
+        {
+            using (var app = new Aplicativo())
+            {
+                app.EntrarESalvar(false);
+                Tela.ModoAviao(true);
+                Tela.TocarMenu(popup ? "NOTAS" : "CONFIGURAÇÕES");
+                if (popup)
+                    Tela.Tocar("sincronizacao.png");
+                Tela.ModoAviao(false);
+                Tela.Escolher("pkCurso", "Especialização em Engenharia de Software");
+                Tela.Tocar("Salvar");
+
+                Assert.IsType(popup ? typeof(NotaPage) : typeof(DisciplinaPage), Tela.Pagina);
+                Assert.Equal("EP", app.Banco.Table<CursoPeriodo>().Single().CodigoCurso);
+                Assert.Equal("EP101", app.Banco.Table<Disciplina>().Single().CodigoDisciplina);
+            }
+        }
+
+        [Fact]
+        public void SincronismoOfflineQueFalhaDevolveOFormulario()
+        {
+            using (var app = new Aplicativo())
+            {
+                app.Entrar();
+                Tela.Alternar("swOffline");
+                app.Servidor.Parar();
+                Tela.Tocar("Salvar");
+
+                var tela = Tela.Texto();
+                Assert.Contains("[swOffline: ligado]", tela);
+                Assert.Contains("<Salvar>", tela);
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SemCursosDoServidorSalvarAvisaENaoApagaAEscolha(bool popup)
+        {
+            using (var app = new Aplicativo())
+            {
+                app.EntrarESalvar(true);
+                // The server is down: the sync of the course list brings none.
+                app.Servidor.Parar();
+                Tela.TocarMenu(popup ? "NOTAS" : "CONFIGURAÇÕES");
+                if (popup)
+                    Tela.Tocar("sincronizacao.png");
+                Tela.Tocar("Salvar");
+
+                Assert.Equal("Selecione o curso e o período letivo.", app.UltimoAlerta);
+                Assert.Equal("SI", app.Banco.Table<CursoPeriodo>().Single().CodigoCurso);
+            }
+        }
+
         [Fact]
         public void CadaEntradaDoMenuAbreSuaPaginaESemConexaoAsDaRedeAvisam()
         {
