@@ -31,6 +31,15 @@ namespace PortalProject.Tests
             get { return ((NavigationPage)App.MasterDetail.Detail).CurrentPage; }
         }
 
+        /// <summary>From the start: saves offline, opens the sync popup on NOTAS and picks the other course.</summary>
+        private static void EscolherEPNoSincronismoDasNotas(Aplicativo app)
+        {
+            app.EntrarESalvar(false);
+            Tela.TocarMenu("NOTAS");
+            Tela.Tocar("sincronizacao.png");
+            Tela.Escolher("pkCurso", "Especialização em Engenharia de Software");
+        }
+
         [Fact]
         public void SalvarOnlineGuardaAEscolhaMostraOMenuELista()
         {
@@ -78,10 +87,7 @@ namespace PortalProject.Tests
         {
             using (var app = new Aplicativo())
             {
-                app.EntrarESalvar(false);
-                Tela.TocarMenu("NOTAS");
-                Tela.Tocar("sincronizacao.png");
-                Tela.Escolher("pkCurso", "Especialização em Engenharia de Software");
+                EscolherEPNoSincronismoDasNotas(app);
                 Tela.Tocar("Salvar");
 
                 Assert.Equal("Deseja realmente sincronizar os dados? Pode levar até 30 segundos.", app.UltimoAlerta);
@@ -98,10 +104,7 @@ namespace PortalProject.Tests
         {
             using (var app = new Aplicativo())
             {
-                app.EntrarESalvar(false);
-                Tela.TocarMenu("NOTAS");
-                Tela.Tocar("sincronizacao.png");
-                Tela.Escolher("pkCurso", "Especialização em Engenharia de Software");
+                EscolherEPNoSincronismoDasNotas(app);
                 app.Servidor.Parar();
                 Tela.Tocar("Salvar");
 

@@ -28,6 +28,18 @@ namespace PortalProject.Tests
             Tela.Digitar("edtDescricao", descricao);
         }
 
+        /// <summary>From the start: fills a request of Secretaria Acadêmica and adds the file prova2.pdf.</summary>
+        private static void RegistrarComProva(Aplicativo app)
+        {
+            AbrirSolicitacoes(app);
+            PreencherRegistro("Secretaria Acadêmica", "Revisão de nota", "Revisão da P2", "Segue a prova.");
+            Tela.Tocar("Salvar Com Anexo");
+            var caminho = Path.Combine(app.Pasta, "prova2.pdf");
+            File.WriteAllBytes(caminho, new byte[] { 37, 80, 68, 70, 45 });
+            Tela.EscolherArquivo(caminho);
+            Tela.Tocar("Adicionar Arquivo");
+        }
+
         [Fact]
         public void ListaCadaSituacaoNaSuaAbaEOHistorico()
         {
@@ -74,13 +86,7 @@ namespace PortalProject.Tests
         {
             using (var app = new Aplicativo())
             {
-                AbrirSolicitacoes(app);
-                PreencherRegistro("Secretaria Acadêmica", "Revisão de nota", "Revisão da P2", "Segue a prova.");
-                Tela.Tocar("Salvar Com Anexo");
-                var caminho = Path.Combine(app.Pasta, "prova2.pdf");
-                File.WriteAllBytes(caminho, new byte[] { 37, 80, 68, 70, 45 });
-                Tela.EscolherArquivo(caminho);
-                Tela.Tocar("Adicionar Arquivo");
+                RegistrarComProva(app);
                 Assert.Contains("- prova2.pdf", Tela.Texto());
                 Tela.Tocar("Salvar");
 
@@ -97,13 +103,7 @@ namespace PortalProject.Tests
         {
             using (var app = new Aplicativo())
             {
-                AbrirSolicitacoes(app);
-                PreencherRegistro("Secretaria Acadêmica", "Revisão de nota", "Revisão da P2", "Segue a prova.");
-                Tela.Tocar("Salvar Com Anexo");
-                var caminho = Path.Combine(app.Pasta, "prova2.pdf");
-                File.WriteAllBytes(caminho, new byte[] { 37, 80, 68, 70, 45 });
-                Tela.EscolherArquivo(caminho);
-                Tela.Tocar("Adicionar Arquivo");
+                RegistrarComProva(app);
                 app.Servidor.Recusadas.Add("UniSolicitacaoService/UniSolicitacao/Anexo");
                 Tela.Tocar("Salvar");
                 Assert.Equal("Erro ao anexar arquivos a solicitação: Serviço indisponível.", app.UltimoAlerta);
