@@ -58,18 +58,23 @@ namespace PortalServer
         public string Iniciar(int porta)
         {
             if (porta == 0)
-            {
-                var livre = new TcpListener(IPAddress.Loopback, 0);
-                livre.Start();
-                porta = ((IPEndPoint)livre.LocalEndpoint).Port;
-                livre.Stop();
-            }
+                porta = PortaLivre();
             var url = "http://127.0.0.1:" + porta + "/";
             ouvinte = new HttpListener();
             ouvinte.Prefixes.Add(url);
             ouvinte.Start();
             new Thread(Ouvir) { IsBackground = true }.Start(ouvinte);
             return url;
+        }
+
+        /// <summary>A loopback port that nothing listens on now.</summary>
+        public static int PortaLivre()
+        {
+            var livre = new TcpListener(IPAddress.Loopback, 0);
+            livre.Start();
+            var porta = ((IPEndPoint)livre.LocalEndpoint).Port;
+            livre.Stop();
+            return porta;
         }
 
         public void Parar()

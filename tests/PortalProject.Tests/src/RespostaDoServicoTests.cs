@@ -1,9 +1,9 @@
 using PortalProject.Appli.Factory;
 using PortalProject.Appli.ServiceRequest;
 using PortalProject.Appli.Utils;
+using PortalServer;
 using System;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -19,10 +19,7 @@ namespace PortalProject.Tests
         /// <summary>A loopback service that answers every request with this status and body.</summary>
         private static HttpListener Servico(HttpStatusCode status, string corpo)
         {
-            var porta = new TcpListener(IPAddress.Loopback, 0);
-            porta.Start();
-            URLUtils.UrlServidor = "http://127.0.0.1:" + ((IPEndPoint)porta.LocalEndpoint).Port + "/";
-            porta.Stop();
+            URLUtils.UrlServidor = "http://127.0.0.1:" + ServidorPortal.PortaLivre() + "/";
             var ouvinte = new HttpListener();
             ouvinte.Prefixes.Add(URLUtils.UrlServidor);
             ouvinte.Start();
