@@ -80,11 +80,6 @@ namespace Android.Content
             Extras = extras;
             return this;
         }
-
-        public string GetStringExtra(string name)
-        {
-            return Extras == null ? null : Extras.GetString(name);
-        }
     }
 }
 

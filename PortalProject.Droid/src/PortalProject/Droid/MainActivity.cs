@@ -29,29 +29,26 @@ namespace PortalProject.Droid
 
             // Written on every launch, so the stored id always matches this app.
             PortalProject.Appli.Helpers.Settings.IdAplicativo = 8;
-            var intent = Intent.Extras;
 
             if (IsPlayServicesAvailable())
             {
                 //Now just start the service and the intent service should take care of the rest.
-                var intent1 = new Intent(this, typeof(Notificacao.RegistrationIntentService));
-                StartService(intent1);
+                var intent = new Intent(this, typeof(Notificacao.RegistrationIntentService));
+                StartService(intent);
             }
 
-            var Acao = Intent.GetStringExtra("IniciarContent");
-
-            App _app = new App();
+            App app = new App();
             // Only the exact extra "Notificacao" opens the notifications page; a missing extra
             // falls back to the start page.
             if (Intent.Extras != null && Intent.Extras.GetString("IniciarContent") != null && Intent.Extras.GetString("IniciarContent").Equals("Notificacao"))
             {
 
-                _app.ChamarIniciarApp("Notificações");
+                app.ChamarIniciarApp("Notificações");
             }
             else
-                _app.ExibirPaginaInicial();
+                app.ExibirPaginaInicial();
 
-            LoadApplication(_app);
+            LoadApplication(app);
 
         }
 
