@@ -45,32 +45,31 @@ namespace PortalProject.Droid.WS
             List<MAcervo> lst_livros = new List<MAcervo>();
             try
             {
-                string x = pergamum.pesquisaColunaOrdenada(coluna, termo, ordena, tipo);
-                XmlDocument xmlx = new XmlDocument();
+                string retorno = pergamum.pesquisaColunaOrdenada(coluna, termo, ordena, tipo);
+                XmlDocument xml = new XmlDocument();
                 // External resources referenced by the response are not resolved while loading.
-                xmlx.XmlResolver = null;
-                string st = TripleDesDecryptor.Decrypt("47yLryExPOmsOQ7vTJCZoHOirIHYVhbEZXHTZcy6tftMShpaJMkm1BvbyHz+8q4E");
+                xml.XmlResolver = null;
+                string abertura = TripleDesDecryptor.Decrypt("47yLryExPOmsOQ7vTJCZoHOirIHYVhbEZXHTZcy6tftMShpaJMkm1BvbyHz+8q4E");
                 // Removes two fixed fragments from the response. The text actually parsed is then
-                // st + sx + so.
-                string sx = x.Replace(TripleDesDecryptor.Decrypt("47yLryExPOmsOQ7vTJCZoHOirIHYVhbEZXHTZcy6tftw8Pd6/V2VSw=="), string.Empty).Replace(TripleDesDecryptor.Decrypt("gguWBzgUo0k="), string.Empty);
-                string so = TripleDesDecryptor.Decrypt("imYkPsLmHU0=");
+                // abertura + conteudo + fechamento.
+                string conteudo = retorno.Replace(TripleDesDecryptor.Decrypt("47yLryExPOmsOQ7vTJCZoHOirIHYVhbEZXHTZcy6tftw8Pd6/V2VSw=="), string.Empty).Replace(TripleDesDecryptor.Decrypt("gguWBzgUo0k="), string.Empty);
+                string fechamento = TripleDesDecryptor.Decrypt("imYkPsLmHU0=");
                 // Every '&' is deleted here, so those characters vanish from titles and other
                 // fields. ConsultaCodigo escapes them instead.
-                string s = (st + sx + so).Replace("&", string.Empty);
+                string texto = (abertura + conteudo + fechamento).Replace("&", string.Empty);
                 
-                xmlx.LoadXml(s);
+                xml.LoadXml(texto);
                 // If the outer node is missing, SelectSingleNode returns null and SelectNodes
                 // throws. The catch below then leaves the list empty.
-                var lst = xmlx.SelectSingleNode(TripleDesDecryptor.Decrypt("Sy4LWDLbP4M=")).SelectNodes(TripleDesDecryptor.Decrypt("EiOa5cqPK8s="));
-                if (lst.Count > 0)
+                var nos = xml.SelectSingleNode(TripleDesDecryptor.Decrypt("Sy4LWDLbP4M=")).SelectNodes(TripleDesDecryptor.Decrypt("EiOa5cqPK8s="));
+                if (nos.Count > 0)
                 {
-                    MAcervo l = new MAcervo();
-                    foreach (XmlNode el in lst)
+                    foreach (XmlNode el in nos)
                     {
                         // An absent child element makes its indexer return null, so InnerText
                         // throws. The records added before that node are still returned, giving a
                         // partial list.
-                        l = new MAcervo
+                        var livro = new MAcervo
                         {
                             Arquivo_indexar = el[TripleDesDecryptor.Decrypt("AhpHIYA7Z3Z1OCAmiGj8Pg==")].InnerText,
                             Autor = el[TripleDesDecryptor.Decrypt("IqWcm40HgaQ=")].InnerText,
@@ -101,7 +100,7 @@ namespace PortalProject.Droid.WS
                             Tot_exemplares = el[TripleDesDecryptor.Decrypt("dDKvLYoYTqKBN3A8Y5QB8w==")].InnerText
                            
                         };
-                        lst_livros.Add(l);
+                        lst_livros.Add(livro);
                     }
                 }
             }
@@ -116,32 +115,32 @@ namespace PortalProject.Droid.WS
         /// <summary>
         /// Consulta pelo código do livro.
         /// </summary>
-        public MAcervo ConsultaCodigo(string x)
+        public MAcervo ConsultaCodigo(string codigo)
         {
             // The caller gets this empty record, never null, when nothing matches or the call
             // fails.
-            MAcervo n = new MAcervo();
+            MAcervo acervo = new MAcervo();
 
             try
             {
-                string xk = pergamum.pesquisaCodigoAcervo(x);
-                XmlDocument xmli = new XmlDocument();
-                xmli.XmlResolver = null;
-                string e = xk.Replace(TripleDesDecryptor.Decrypt("47yLryExPOmsOQ7vTJCZoHOirIHYVhbEZXHTZcy6tftw8Pd6/V2VSw=="), string.Empty).Replace(TripleDesDecryptor.Decrypt("gguWBzgUo0k="), string.Empty);
+                string retorno = pergamum.pesquisaCodigoAcervo(codigo);
+                XmlDocument xml = new XmlDocument();
+                xml.XmlResolver = null;
+                string conteudo = retorno.Replace(TripleDesDecryptor.Decrypt("47yLryExPOmsOQ7vTJCZoHOirIHYVhbEZXHTZcy6tftw8Pd6/V2VSw=="), string.Empty).Replace(TripleDesDecryptor.Decrypt("gguWBzgUo0k="), string.Empty);
                 // Here '&' is escaped rather than removed. For example, "a & b" becomes "a &amp;
                 // b". An already escaped "&amp;" becomes "&amp;amp;" and reads back as the literal
                 // text "&amp;".
-                string s = (TripleDesDecryptor.Decrypt("47yLryExPOmsOQ7vTJCZoHOirIHYVhbEZXHTZcy6tftMShpaJMkm1BvbyHz+8q4E") + e + TripleDesDecryptor.Decrypt("imYkPsLmHU0=")).Replace("&", "&amp;");
-                xmli.LoadXml(s);
+                string texto = (TripleDesDecryptor.Decrypt("47yLryExPOmsOQ7vTJCZoHOirIHYVhbEZXHTZcy6tftMShpaJMkm1BvbyHz+8q4E") + conteudo + TripleDesDecryptor.Decrypt("imYkPsLmHU0=")).Replace("&", "&amp;");
+                xml.LoadXml(texto);
                 // This path is selected from the document root, unlike the nested lookup in
                 // Consulta.
-                var lst = xmli.SelectNodes(TripleDesDecryptor.Decrypt("Sy4LWDLbP4M="));
-                if (lst.Count > 0)
+                var nos = xml.SelectNodes(TripleDesDecryptor.Decrypt("Sy4LWDLbP4M="));
+                if (nos.Count > 0)
                 {
-                    // If several nodes match, each one overwrites n, so only the last is returned.
-                    foreach (XmlNode el in lst)
+                    // If several nodes match, each one overwrites acervo, so only the last is returned.
+                    foreach (XmlNode el in nos)
                     {
-                        n = new MAcervo()
+                        acervo = new MAcervo()
                         {
                             Arquivo_indexar = el[TripleDesDecryptor.Decrypt("AhpHIYA7Z3Z1OCAmiGj8Pg==")].InnerText,
                             Autor = el[TripleDesDecryptor.Decrypt("IqWcm40HgaQ=")].InnerText,
@@ -176,19 +175,19 @@ namespace PortalProject.Droid.WS
             }
             catch (Exception ex)
             {
-                // n keeps whatever was assigned before the failure, or the empty record.
+                // acervo keeps whatever was assigned before the failure, or the empty record.
                 Msg = String.Format(TripleDesDecryptor.Decrypt("kWsFFh/I21+09z1RsMIH7A=="), ex.Message);
             }
 
-            return n;
+            return acervo;
         }
 
         /// <summary>
         /// The text without its accents, e.g. "Título" becomes "Titulo".
         /// </summary>
-        public string RemoverAcento(string x)
+        public string RemoverAcento(string texto)
         {
-            var decomposto = x.Normalize(NormalizationForm.FormD);
+            var decomposto = texto.Normalize(NormalizationForm.FormD);
             var semAcento = decomposto.Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark);
             return new string(semAcento.ToArray()).Normalize(NormalizationForm.FormC);
         }
