@@ -139,8 +139,7 @@ namespace Diplomado.Appli.Helpers
         {
             get
             {
-                // Both defaults are empty strings, so an unset first-access flag reads as empty.
-                return AppSettings.GetValueOrDefault(PrimeiroAcessoKey, SicronizarDefault);
+                return AppSettings.GetValueOrDefault(PrimeiroAcessoKey, PrimeiroAcessoDefault);
             }
             set
             {

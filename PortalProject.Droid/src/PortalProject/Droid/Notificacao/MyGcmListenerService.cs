@@ -18,8 +18,8 @@ namespace PortalProject.Droid.Notificacao
             Log.Debug("MyGcmListenerService", "From:    " + from);
             Log.Debug("MyGcmListenerService", "Message: " + message);
             var body = data.GetString("body");
-            var tit = data.GetString("title");
-            SendNotification(tit, body);
+            var title = data.GetString("title");
+            SendNotification(title, body);
         }
 
         void SendNotification(string title, string body)
@@ -29,11 +29,11 @@ namespace PortalProject.Droid.Notificacao
             // than stacked again.
             intent.SetFlags(ActivityFlags.ClearTop);
             
-            var bun = new Bundle();
+            var bundle = new Bundle();
             
             // Marks this launch of MainActivity as coming from a notification.
-            bun.PutString("IniciarContent", "Notificacao");
-            intent.PutExtras(bun);
+            bundle.PutString("IniciarContent", "Notificacao");
+            intent.PutExtras(bundle);
 
             // OneShot lets the pending intent fire only once.
             var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
