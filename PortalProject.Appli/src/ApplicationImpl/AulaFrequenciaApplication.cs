@@ -44,10 +44,10 @@ namespace PortalProject.Appli.ApplicationImpl
 
             try
             {
-                var test = base.Find(x => x.CodigoAulaFrequencia == aulaFrequencia.CodigoAulaFrequencia);
+                var aulaFrequenciaBanco = base.Find(x => x.CodigoAulaFrequencia == aulaFrequencia.CodigoAulaFrequencia);
                 // The update branch is taken only for a stored row with a positive code,
                 // otherwise the record is added.
-                if (test != null && test.FirstOrDefault() != null && test.FirstOrDefault().CodigoAulaFrequencia > 0)
+                if (aulaFrequenciaBanco != null && aulaFrequenciaBanco.FirstOrDefault() != null && aulaFrequenciaBanco.FirstOrDefault().CodigoAulaFrequencia > 0)
                 {
                     msgErro = base.Update(aulaFrequencia);
                 }

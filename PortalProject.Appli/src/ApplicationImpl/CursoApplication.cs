@@ -29,10 +29,10 @@ namespace PortalProject.Appli.ApplicationImpl
 
             try
             {
-                var test = base.Find(x => x.CodigoCurso == curso.CodigoCurso);
+                var cursoBanco = base.Find(x => x.CodigoCurso == curso.CodigoCurso);
                 // Unlike the attendance version there is no code check here, so any stored row
                 // with this code leads to Update.
-                if (test != null && test.FirstOrDefault() != null)
+                if (cursoBanco != null && cursoBanco.FirstOrDefault() != null)
                 {
                     msgErro = base.Update(curso);
                 }

@@ -36,8 +36,8 @@ namespace PortalProject.Appli.ApplicationImpl
 
             try
             {
-                var test = base.Find(x => x.CodigoDisciplina == disciplina.CodigoDisciplina);
-                if (test != null && test.FirstOrDefault() != null)
+                var disciplinaBanco = base.Find(x => x.CodigoDisciplina == disciplina.CodigoDisciplina);
+                if (disciplinaBanco != null && disciplinaBanco.FirstOrDefault() != null)
                 {
                     msgErro = base.Update(disciplina);
                 }

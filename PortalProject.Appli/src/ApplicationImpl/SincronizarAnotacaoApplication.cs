@@ -45,11 +45,11 @@ namespace PortalProject.Appli.ApplicationImpl
                 if (valores != null && String.IsNullOrEmpty(valores.Mensagem))
                 {
                     anotacaoApplication.DeletaAll();
-                    foreach (var myVar in valores.Anotacoes)
+                    foreach (var anotacao in valores.Anotacoes)
                     {
                         // The accumulated results of Add are not returned. The method reports only
                         // "Sucesso".
-                        retorno += anotacaoApplication.Add(myVar);
+                        retorno += anotacaoApplication.Add(anotacao);
                     }
                     return "Sucesso";
                 }

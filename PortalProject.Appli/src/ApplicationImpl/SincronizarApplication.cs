@@ -86,12 +86,12 @@ namespace PortalProject.Appli.ApplicationImpl
                         foreach (Aula aula in disciplina.Aulas)
                         {
                             ret += aulaApplication.Add(aula);
-                            foreach (Material mat in aula.Materiais)
+                            foreach (Material material in aula.Materiais)
                             {
-                                ret += materialApplication.Add(mat);
-                                foreach (Anotacao ant in mat.Anotacoes)
+                                ret += materialApplication.Add(material);
+                                foreach (Anotacao anotacao in material.Anotacoes)
                                 {
-                                    ret += anotacaoApplication.Add(ant);
+                                    ret += anotacaoApplication.Add(anotacao);
                                 }
                             }
                         }
@@ -173,9 +173,9 @@ namespace PortalProject.Appli.ApplicationImpl
 
                         // Terms are nested under their course in the response, so each course is
                         // followed by its own terms.
-                        foreach (PeriodoLetivo pl in curso.Periodos)
+                        foreach (PeriodoLetivo periodoLetivo in curso.Periodos)
                         {
-                            ret += periodoApplication.Add(pl);
+                            ret += periodoApplication.Add(periodoLetivo);
                         }
                     }
                     return "Sucesso";

@@ -170,15 +170,15 @@ namespace PortalProject.Appli.ApplicationImpl
                 var jsonObj = JsonConvert.SerializeObject(autenticacao);
                 using var jsonStr = new StringContent(jsonObj, Encoding.UTF8, "application/json");
 
-                using var response2 = client.PostAsync(uri, jsonStr).Result;
+                using var response = client.PostAsync(uri, jsonStr).Result;
 
-                if (response2.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
-                    var conteudo = response2.Content.ReadAsStringAsync();
+                    var conteudo = response.Content.ReadAsStringAsync();
                     retorno = JsonConvert.DeserializeObject<RMResponse>(conteudo.Result);
                 }
                 else
-                    throw new Exception("Erro ao fazer requisição. Status Code: " + response2.StatusCode);
+                    throw new Exception("Erro ao fazer requisição. Status Code: " + response.StatusCode);
 
                 // Only null when the body deserializes to null, such as a literal JSON null.
                 if (retorno == null) throw new Exception("Dados Inválidos.");
