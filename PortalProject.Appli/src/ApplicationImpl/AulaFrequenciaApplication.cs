@@ -107,7 +107,7 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 string url = URLUtils.UrlServicoPortalAluno;
-                string banco = "Frequencia/Frequencias";
+                string metodo = "Frequencia/Frequencias";
                 string username = "ws";
                 string password = "YOUR_PASSWORD";
 
@@ -120,7 +120,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 // client.
                 client.MaxResponseContentBufferSize = 99999999;
 
-                var uri = new Uri(url + banco);
+                var uri = new Uri(url + metodo);
                 var inputJson = JsonConvert.SerializeObject(disciplinaRequest);
 
                 using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
@@ -163,7 +163,7 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 string url = URLUtils.UrlServicoPortalAluno;
-                string banco = "Frequencia/Frequencia";
+                string metodo = "Frequencia/Frequencia";
                 string username = "ws";
                 string password = "YOUR_PASSWORD";
 
@@ -174,7 +174,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
-                var uri = new Uri(url + banco);
+                var uri = new Uri(url + metodo);
                 var inputJson = JsonConvert.SerializeObject(notaRequest);
 
                 using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");

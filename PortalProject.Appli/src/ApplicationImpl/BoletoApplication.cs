@@ -40,7 +40,7 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 string url = URLUtils.UrlServicoPortalAluno;
-                string banco = "PortalAluno/Boletos";
+                string metodo = "PortalAluno/Boletos";
                 string username = "ws";
                 string password = "YOUR_PASSWORD";
 
@@ -51,7 +51,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
-                var uri = new Uri(url + banco);
+                var uri = new Uri(url + metodo);
                 var inputJson = JsonConvert.SerializeObject(autenticacao);
 
                 using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
@@ -93,7 +93,7 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 string url = URLUtils.UrlServicoPortalAluno;
-                string banco = "PortalAluno/Boleto";
+                string metodo = "PortalAluno/Boleto";
                 string username = "ws";
                 string password = "YOUR_PASSWORD";
 
@@ -104,7 +104,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
-                var uri = new Uri(url + banco);
+                var uri = new Uri(url + metodo);
                 var inputJson = JsonConvert.SerializeObject(financeiroRequest);
 
                 using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");

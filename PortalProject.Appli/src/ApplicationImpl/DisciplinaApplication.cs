@@ -117,7 +117,7 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 string url = URLUtils.UrlServicoPortalAluno;
-                string banco = "Disciplina/Disciplinas";
+                string metodo = "Disciplina/Disciplinas";
                 string username = "ws";
                 string password = "YOUR_PASSWORD";
 
@@ -128,7 +128,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
-                var uri = new Uri(url + banco);
+                var uri = new Uri(url + metodo);
                 var inputJson = JsonConvert.SerializeObject(disciplinaRequest);
 
                 using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
