@@ -74,7 +74,7 @@ namespace PortalProject.Appli.ApplicationImpl
             var response = query.ExecuteQuery<MNota>();
             foreach (var aux in response)
             {
-                aux.CorValorAluno = RetornaPorcentagem(aux);
+                aux.CorValorAluno = RetornaCorValorAluno(aux);
             }
             return response;
         }
@@ -84,23 +84,23 @@ namespace PortalProject.Appli.ApplicationImpl
         /// which gives "Black". A share below 0 or above 100, or no points distributed, matches no
         /// band and returns an empty string.
         /// </summary>
-        private string RetornaPorcentagem(MNota nota)
+        private string RetornaCorValorAluno(MNota nota)
         {
-            var tipoImagem = "";
-            if (nota.TotalDistribuido == 0) return tipoImagem;
+            var cor = "";
+            if (nota.TotalDistribuido == 0) return cor;
             var porcObtida = (nota.TotalObtido * 100) / nota.TotalDistribuido;
             if (porcObtida >= 0 && porcObtida < 40)
-                tipoImagem = "Red";
+                cor = "Red";
             if (porcObtida >= 40 && porcObtida < 60)
-                tipoImagem = "Green";
+                cor = "Green";
             if (porcObtida >= 60 && porcObtida < 80)
-                tipoImagem = "Black";
+                cor = "Black";
             if (porcObtida >= 80 && porcObtida < 90)
-                tipoImagem = "#00acbf";
+                cor = "#00acbf";
             if (porcObtida >= 90 && porcObtida <= 100)
-                tipoImagem = "Blue";
+                cor = "Blue";
 
-            return tipoImagem;
+            return cor;
         }
 
         /// <summary>
