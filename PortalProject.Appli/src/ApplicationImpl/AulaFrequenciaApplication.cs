@@ -93,8 +93,7 @@ namespace PortalProject.Appli.ApplicationImpl
             // Only rows with a non-zero Frequencia are returned, i.e. classes where absences were
             // recorded.
             SQLiteCommand cmd = sqlConnection.CreateCommand("SELECT * FROM AulaFrequencia WHERE CodigoDisciplina = ? AND Frequencia != 0 ", CodigoDisciplina);
-            List<AulaFrequencia> af = cmd.ExecuteQuery<AulaFrequencia>();
-            return af;
+            return cmd.ExecuteQuery<AulaFrequencia>();
         }
 
         /// <summary>

@@ -49,11 +49,10 @@ namespace PortalProject.Appli.ViewModel
 
             //adiciona aulas nao vistas
             var AulaNaoVistaResponse = app.RetornaAulasNãoVistas(CodigoDisciplina);
-            var listAulaNaoVista = AulaNaoVistaResponse;
-            if (!listAulaNaoVista.Count().Equals(0))
+            if (!AulaNaoVistaResponse.Count().Equals(0))
             {
                 grouping.Add(new MAula("AULAS NÃO VISTAS"));
-                foreach (var aula in listAulaNaoVista.OrderBy(x => x.DataAula))
+                foreach (var aula in AulaNaoVistaResponse.OrderBy(x => x.DataAula))
                 {
                     grouping.Last().Add(aula);
                 }
