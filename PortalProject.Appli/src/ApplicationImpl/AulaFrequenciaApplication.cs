@@ -44,10 +44,10 @@ namespace PortalProject.Appli.ApplicationImpl
 
             try
             {
-                var test = base.Find(x => x.CodigoAulaFrequencia == aulaFrequencia.CodigoAulaFrequencia);
+                var aulaFrequenciaBanco = base.Find(x => x.CodigoAulaFrequencia == aulaFrequencia.CodigoAulaFrequencia);
                 // The update branch is taken only for a stored row with a positive code,
                 // otherwise the record is added.
-                if (test != null && test.FirstOrDefault() != null && test.FirstOrDefault().CodigoAulaFrequencia > 0)
+                if (aulaFrequenciaBanco != null && aulaFrequenciaBanco.FirstOrDefault() != null && aulaFrequenciaBanco.FirstOrDefault().CodigoAulaFrequencia > 0)
                 {
                     msgErro = base.Update(aulaFrequencia);
                 }
@@ -93,8 +93,7 @@ namespace PortalProject.Appli.ApplicationImpl
             // Only rows with a non-zero Frequencia are returned, i.e. classes where absences were
             // recorded.
             SQLiteCommand cmd = sqlConnection.CreateCommand("SELECT * FROM AulaFrequencia WHERE CodigoDisciplina = ? AND Frequencia != 0 ", CodigoDisciplina);
-            List<AulaFrequencia> af = cmd.ExecuteQuery<AulaFrequencia>();
-            return af;
+            return cmd.ExecuteQuery<AulaFrequencia>();
         }
 
         /// <summary>
@@ -107,7 +106,7 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 string url = URLUtils.UrlServicoPortalAluno;
-                string banco = "Frequencia/Frequencias";
+                string metodo = "Frequencia/Frequencias";
                 string username = "ws";
                 string password = "YOUR_PASSWORD";
 
@@ -120,7 +119,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 // client.
                 client.MaxResponseContentBufferSize = 99999999;
 
-                var uri = new Uri(url + banco);
+                var uri = new Uri(url + metodo);
                 var inputJson = JsonConvert.SerializeObject(disciplinaRequest);
 
                 using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
@@ -163,7 +162,7 @@ namespace PortalProject.Appli.ApplicationImpl
             try
             {
                 string url = URLUtils.UrlServicoPortalAluno;
-                string banco = "Frequencia/Frequencia";
+                string metodo = "Frequencia/Frequencia";
                 string username = "ws";
                 string password = "YOUR_PASSWORD";
 
@@ -174,7 +173,7 @@ namespace PortalProject.Appli.ApplicationImpl
                 using HttpClient client = new HttpClient(clientHandler);
                 client.MaxResponseContentBufferSize = 99999999;
 
-                var uri = new Uri(url + banco);
+                var uri = new Uri(url + metodo);
                 var inputJson = JsonConvert.SerializeObject(notaRequest);
 
                 using var content = new StringContent(inputJson, Encoding.UTF8, "application/json");
