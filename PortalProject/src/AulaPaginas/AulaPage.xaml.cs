@@ -303,8 +303,8 @@ namespace PortalProject.Paginas.AulaPaginas
 
         void OnDownloadClick(object sender, EventArgs args)
         {
-            TappedEventArgs args2 = args as TappedEventArgs;
-            Material material = args2.Parameter as Material;
+            TappedEventArgs myArgs = args as TappedEventArgs;
+            Material material = myArgs.Parameter as Material;
             // Builds a preview link from the material's UrlReduzido, used as the file id. This is
             // opened outside the app.
             Uri uri = new Uri("https://drive.google.com/file/d/" + material.UrlReduzido + "/preview");

@@ -59,8 +59,8 @@ namespace PortalProject.Paginas.BibliotecaPaginas
                     // await resumes on the UI thread, so the labels and list can be updated there.
                     resultado = await Task.Run(() =>
                     {
-                        IBiblioteca obj = DependencyService.Get<IBiblioteca>();
-                        return obj.Consulta(TipoBusca, TextoConsulta, Ordenacao, string.Empty);
+                        IBiblioteca biblioteca = DependencyService.Get<IBiblioteca>();
+                        return biblioteca.Consulta(TipoBusca, TextoConsulta, Ordenacao, string.Empty);
                     });
 
                     if (resultado.Count().Equals(0))

@@ -61,8 +61,8 @@ namespace PortalProject
         public void ExibirPaginaInicial()
         {
             IUsuarioApplication usuarioApp = FactoryApplication.GetInstance().getUsuarioApplication();
-            ICursoPeriodoApplication curso = FactoryApplication.GetInstance().getCursoPeriodoApplication();
-            List<CursoPeriodo> lc = curso.GetAll().ToList();
+            ICursoPeriodoApplication cursoPeriodoApplication = FactoryApplication.GetInstance().getCursoPeriodoApplication();
+            List<CursoPeriodo> listaCursos = cursoPeriodoApplication.GetAll().ToList();
             // The user check comes first, so a user with no courses gets "Configuração". The
             // course list is read even when no user is registered.
             if (usuarioApp.GetAll().ToList().Count().Equals(0))
@@ -71,7 +71,7 @@ namespace PortalProject
             }
             else
             {
-                if(lc.Count().Equals(0))
+                if(listaCursos.Count().Equals(0))
                 {
                     ChamarIniciarApp("Configuração");
                 }

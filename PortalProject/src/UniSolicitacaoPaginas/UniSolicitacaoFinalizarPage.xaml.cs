@@ -83,10 +83,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
         {
             ListaAvaliacao = new List<STipoResultadoAvaliacao>();
             pkAvaliacao.Items.Clear();
-            foreach (var tp in retorno.TiposResultadoAvaliacao)
+            foreach (var tipoResultado in retorno.TiposResultadoAvaliacao)
             {
-                pkAvaliacao.Items.Add(tp.Descricao);
-                ListaAvaliacao.Add(tp);
+                pkAvaliacao.Items.Add(tipoResultado.Descricao);
+                ListaAvaliacao.Add(tipoResultado);
             }
         }
         void OnSelectAvaliacao(object sender, EventArgs args)

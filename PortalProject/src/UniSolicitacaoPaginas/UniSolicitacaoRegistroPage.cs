@@ -79,10 +79,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
             // step with the picker.
             ListaSetor = new List<SSetor>();
             pkSetor.Items.Clear();
-            foreach (var obj in response.Setores)
+            foreach (var setor in response.Setores)
             {
-                pkSetor.Items.Add(obj.Nome);
-                ListaSetor.Add(obj);
+                pkSetor.Items.Add(setor.Nome);
+                ListaSetor.Add(setor);
             }
         }
 
@@ -139,10 +139,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
             // The previous sector's type does not belong to this one.
             idTipoSolicitacao = 0;
 
-            foreach (var obj in retorno.TiposSolicitacao)
+            foreach (var tipoSolicitacao in retorno.TiposSolicitacao)
             {
-                pkTipoSolicitacao.Items.Add(obj.Descricao);
-                ListaTiposSolicitacao.Add(obj);
+                pkTipoSolicitacao.Items.Add(tipoSolicitacao.Descricao);
+                ListaTiposSolicitacao.Add(tipoSolicitacao);
             }
 
             // Selecting index 0 fires OnSelectTipoSolicitacao, so idTipoSolicitacao is filled with
@@ -155,8 +155,8 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
         {
             // Relies on pkSetor.Items and ListaSetor being filled in the same order by
             // ListarSetores, so a picker index is also a list index.
-            SSetor obj = (SSetor)ListaSetor[pkSetor.SelectedIndex];
-            idSetor = obj.IdSetor;
+            SSetor setor = (SSetor)ListaSetor[pkSetor.SelectedIndex];
+            idSetor = setor.IdSetor;
 
             TipoSolicitacaoRequest tipoSolicitacaoRequest = new TipoSolicitacaoRequest()
             {
@@ -172,8 +172,8 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
             // reading the list with it would throw.
             if (!pkTipoSolicitacao.SelectedIndex.Equals(-1))
             {
-                STipoSolicitacao obj = (STipoSolicitacao)ListaTiposSolicitacao[pkTipoSolicitacao.SelectedIndex];
-                idTipoSolicitacao = obj.IdTipoSolicitacao;
+                STipoSolicitacao tipoSolicitacao = (STipoSolicitacao)ListaTiposSolicitacao[pkTipoSolicitacao.SelectedIndex];
+                idTipoSolicitacao = tipoSolicitacao.IdTipoSolicitacao;
             }
         }
 
