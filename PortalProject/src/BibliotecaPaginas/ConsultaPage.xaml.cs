@@ -36,7 +36,7 @@ namespace PortalProject.Paginas.BibliotecaPaginas
         {
             // The displayed text itself is what gets sent, after accent removal, so renaming an
             // entry changes the query sent.
-            var lstBusca = new List<string>
+            var lstOrdenacao = new List<string>
             {
                 "Título",
                 "Ano publicação",
@@ -48,7 +48,7 @@ namespace PortalProject.Paginas.BibliotecaPaginas
                 "Descrição Física"
             };
 
-            foreach (var item in lstBusca)
+            foreach (var item in lstOrdenacao)
             {
                 pkOrdenacao.Items.Add(item);
             }

@@ -110,10 +110,10 @@ namespace PortalProject.Paginas.FrequenciaPaginas
                 notaRequest.IdTurmaDisc = this.myFrequencia.IdTurmaDisc;
 
                 // Instanciando a requisição que vai fazer
-                IAulaFrequenciaApplication aulaApplication = FactoryApplication.GetInstance().getAulaFrequenciaApplication();
+                IAulaFrequenciaApplication frequenciaApplication = FactoryApplication.GetInstance().getAulaFrequenciaApplication();
 
                 // Controlando a thread e chamando o método para retornar a frequencia.
-                FaltaResponse retorno = await Task.Run(() => aulaApplication.RetornarFrequencia(notaRequest));
+                FaltaResponse retorno = await Task.Run(() => frequenciaApplication.RetornarFrequencia(notaRequest));
 
                 // This runs back on the UI thread after the await, so touching the controls here
                 // is allowed.
@@ -187,12 +187,12 @@ namespace PortalProject.Paginas.FrequenciaPaginas
 
                 // Chamando uma consulta na classe de application.
                 IAulaApplication aulaApplication = FactoryApplication.GetInstance().getAulaApplication();
-                IEnumerable<Aula> aula = aulaApplication.RetornaDetalheAula(myAulaFrequencia.CodigoAulaFrequencia);
+                IEnumerable<Aula> aulas = aulaApplication.RetornaDetalheAula(myAulaFrequencia.CodigoAulaFrequencia);
 
                 // Chamando a tela de detalhe caso tenha uma aula cadastrada
-                if (!aula.Count().Equals(0) && aula.Count().Equals(1))
+                if (!aulas.Count().Equals(0) && aulas.Count().Equals(1))
                 {
-                    Aula myAula = aula.ToList().First();
+                    Aula myAula = aulas.ToList().First();
                     await Navigation.PushAsync(new AulaPage(myAula, cursoPeriodo));
                 }
                 else

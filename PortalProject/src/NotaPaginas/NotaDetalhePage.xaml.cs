@@ -125,10 +125,10 @@ namespace PortalProject.Paginas.NotaPaginas
                     {
                         // Scores are rewritten in place before binding, so the list shows the
                         // RetornaValor form, not the raw service values.
-                        foreach (var lista in retorno.Notas)
+                        foreach (var avaliacao in retorno.Notas)
                         {
-                            lista.ValorAluno = Appli.Utils.FunctionUtils.RetornaValor(lista.ValorAluno);
-                            lista.ValorAvaliacao = Appli.Utils.FunctionUtils.RetornaValor(lista.ValorAvaliacao);
+                            avaliacao.ValorAluno = Appli.Utils.FunctionUtils.RetornaValor(avaliacao.ValorAluno);
+                            avaliacao.ValorAvaliacao = Appli.Utils.FunctionUtils.RetornaValor(avaliacao.ValorAvaliacao);
                         }
 
                         lista_nota_detalhe.ItemsSource = retorno.Notas;

@@ -97,10 +97,10 @@ namespace PortalProject.Paginas.NotaPaginas
                 myIndicator.IsVisible = true;
                 myIndicator.IsRunning = true;
 
-                var usuarioRepository = FactoryApplication.GetInstance().getUsuarioApplication();
+                var usuarioApplication = FactoryApplication.GetInstance().getUsuarioApplication();
                 // First throws when no user is stored locally; only NumRegistroRM is sent for
                 // authentication.
-                var myUser = usuarioRepository.GetAll().ToList().First();
+                var myUser = usuarioApplication.GetAll().ToList().First();
                 // autenticacao is assigned only here, so in online mode tapping a row before this
                 // runs passes null to the detail page.
                 autenticacao = new Autenticacao();
@@ -132,10 +132,10 @@ namespace PortalProject.Paginas.NotaPaginas
                     else
                     {
                         // Totals are reformatted in place with RetornaValor before binding.
-                        foreach (var lista in retorno.Notas)
+                        foreach (var nota in retorno.Notas)
                         {
-                            lista.TotalObtido = Appli.Utils.FunctionUtils.RetornaValor(lista.TotalObtido);
-                            lista.TotalDistribuido = Appli.Utils.FunctionUtils.RetornaValor(lista.TotalDistribuido);
+                            nota.TotalObtido = Appli.Utils.FunctionUtils.RetornaValor(nota.TotalObtido);
+                            nota.TotalDistribuido = Appli.Utils.FunctionUtils.RetornaValor(nota.TotalDistribuido);
                         }
 
                         // Sorted by discipline name in both modes, so ordering matches online and
