@@ -93,7 +93,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
         {
           // Runs whenever the picker index changes; items were added in the same order as
           // ListaAvaliacao, so the index maps straight to the list entry.
-          STipoResultadoAvaliacao typeResultado = (STipoResultadoAvaliacao)ListaAvaliacao[pkAvaliacao.SelectedIndex];
+          STipoResultadoAvaliacao typeResultado = ListaAvaliacao[pkAvaliacao.SelectedIndex];
             idTipoResultadoAvaliacao = typeResultado.IdTipoResultadoAvaliacao;
         }
        

@@ -155,7 +155,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
         {
             // Relies on pkSetor.Items and ListaSetor being filled in the same order by
             // ListarSetores, so a picker index is also a list index.
-            SSetor setor = (SSetor)ListaSetor[pkSetor.SelectedIndex];
+            SSetor setor = ListaSetor[pkSetor.SelectedIndex];
             idSetor = setor.IdSetor;
 
             TipoSolicitacaoRequest tipoSolicitacaoRequest = new TipoSolicitacaoRequest()
@@ -172,7 +172,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
             // reading the list with it would throw.
             if (!pkTipoSolicitacao.SelectedIndex.Equals(-1))
             {
-                STipoSolicitacao tipoSolicitacao = (STipoSolicitacao)ListaTiposSolicitacao[pkTipoSolicitacao.SelectedIndex];
+                STipoSolicitacao tipoSolicitacao = ListaTiposSolicitacao[pkTipoSolicitacao.SelectedIndex];
                 idTipoSolicitacao = tipoSolicitacao.IdTipoSolicitacao;
             }
         }
