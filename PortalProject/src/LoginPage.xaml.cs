@@ -114,9 +114,7 @@ namespace PortalProject.Paginas
             byte[] id = cripto.Criptografar(identificador);
 
             IUsuarioApplication autenticar = new UsuarioApplication();
-            UsuarioResponse response = autenticar.AutenticarUsuario(user, pwd, cripto.salt, id);
-
-            return response;
+            return autenticar.AutenticarUsuario(user, pwd, cripto.salt, id);
         }
 
         private string validaFormulario()

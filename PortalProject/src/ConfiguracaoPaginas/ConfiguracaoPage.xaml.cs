@@ -139,8 +139,7 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
 
         public void OnSelectCurso(Object sender, EventArgs e)
         {
-            var curso = ListaCursos[pkCurso.SelectedIndex];
-            myCurso = curso;
+            myCurso = ListaCursos[pkCurso.SelectedIndex];
             CarregarPeriodos(myCurso.CodigoCurso);
         }
 
@@ -171,8 +170,7 @@ namespace PortalProject.Paginas.ConfiguracaoPaginas
         {
             if (!pkPeriodo.SelectedIndex.Equals(-1))
             {
-                var Periodo = ListaPeriodos[pkPeriodo.SelectedIndex];
-                myPeriodo = Periodo;
+                myPeriodo = ListaPeriodos[pkPeriodo.SelectedIndex];
             }
         }
 

@@ -32,8 +32,7 @@ namespace PortalProject.Paginas.FinanceiroPaginas
         /// </summary>
         public async Task<string> LoadAndDisplayPDF(BoletoResponse boleto)
         {
-            var filepath = await Task.Run(() => DependencyService.Get<ISaveFile>().SaveFiles(boleto.NomeDoArquivo, boleto.BoletosImprimir));
-            return filepath;
+            return await Task.Run(() => DependencyService.Get<ISaveFile>().SaveFiles(boleto.NomeDoArquivo, boleto.BoletosImprimir));
         }
 
         protected override void OnAppearing()

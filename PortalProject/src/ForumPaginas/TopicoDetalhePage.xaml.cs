@@ -158,8 +158,7 @@ namespace PortalProject.Paginas.ForumPaginas
             // or stray characters. Tags are stripped before decoding, so an encoded "&lt;b&gt;"
             // remains as visible text.
             string semTags = Regex.Replace(mensagem, @"<[^>]*(>|$)|&nbsp;|&zwnj;|&raquo;|&laquo;", string.Empty).Trim();
-            string noHtml = WebUtility.HtmlDecode(semTags);
-            return noHtml;
+            return WebUtility.HtmlDecode(semTags);
         }
 
         async void OnRetornarClick(object sender, EventArgs args)

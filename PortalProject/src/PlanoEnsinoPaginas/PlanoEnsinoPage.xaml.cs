@@ -160,8 +160,7 @@ namespace PortalProject.Paginas.PlanoEnsinoPaginas
         {
             // Writing the file goes through the platform's ISaveFile implementation and runs off
             // the UI thread.
-            var filepath = await Task.Run<string>(() => DependencyService.Get<ISaveFile>().SaveFiles(myPlanoDeEnsino.NomeDoArquivo, myPlanoDeEnsino.PlanoImprimir));
-            return filepath;
+            return await Task.Run<string>(() => DependencyService.Get<ISaveFile>().SaveFiles(myPlanoDeEnsino.NomeDoArquivo, myPlanoDeEnsino.PlanoImprimir));
         }
 
         /// <summary>

@@ -134,11 +134,10 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas.UniSolicitacaoTabbedChild
 
         private string RemoverHTML(string resposta)
         {
-            string resposta_temporaria = resposta;
             // The pattern also drops an unclosed tag running to the end of the text, and removes
             // &nbsp;, &zwnj;, &raquo; and &laquo; outright, so they never decode to characters;
             // other entities are decoded after the trim.
-            string resposta_limpa = Regex.Replace(resposta_temporaria, "<[^>]*(>|$)|&nbsp;|&zwnj;|&raquo;|&laquo;", string.Empty).Trim();
+            string resposta_limpa = Regex.Replace(resposta, "<[^>]*(>|$)|&nbsp;|&zwnj;|&raquo;|&laquo;", string.Empty).Trim();
             return WebUtility.HtmlDecode(resposta_limpa);
         }
 
