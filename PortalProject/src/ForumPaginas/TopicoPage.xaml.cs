@@ -98,7 +98,6 @@ namespace PortalProject.Paginas.ForumPaginas
                             topico.Mensagem = RemoverHTML(topico.Mensagem);
 
                             topico.Assunto = topico.Assunto.ToUpper();
-                            topico.NomeUsuario = topico.NomeUsuario;
 
                         }
                         lbTopico.Text = myDisciplina.NomeDisciplina;

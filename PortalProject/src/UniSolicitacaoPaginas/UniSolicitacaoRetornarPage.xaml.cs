@@ -53,7 +53,7 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
 
             // Connectivity is read once per send, so it can drop after this check and before the
             // server call.
-            if (minhaConexao.Equals(Boolean.Parse("true")))
+            if (minhaConexao.Equals(true))
             {
                 myIndicator.IsVisible = true;
                 myIndicator.IsRunning = true;
