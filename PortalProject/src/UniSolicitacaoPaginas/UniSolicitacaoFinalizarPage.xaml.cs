@@ -83,17 +83,17 @@ namespace PortalProject.Paginas.UniSolicitacaoPaginas
         {
             ListaAvaliacao = new List<STipoResultadoAvaliacao>();
             pkAvaliacao.Items.Clear();
-            foreach (var tp in retorno.TiposResultadoAvaliacao)
+            foreach (var tipoResultado in retorno.TiposResultadoAvaliacao)
             {
-                pkAvaliacao.Items.Add(tp.Descricao);
-                ListaAvaliacao.Add(tp);
+                pkAvaliacao.Items.Add(tipoResultado.Descricao);
+                ListaAvaliacao.Add(tipoResultado);
             }
         }
         void OnSelectAvaliacao(object sender, EventArgs args)
         {
           // Runs whenever the picker index changes; items were added in the same order as
           // ListaAvaliacao, so the index maps straight to the list entry.
-          STipoResultadoAvaliacao typeResultado = (STipoResultadoAvaliacao)ListaAvaliacao[pkAvaliacao.SelectedIndex];
+          STipoResultadoAvaliacao typeResultado = ListaAvaliacao[pkAvaliacao.SelectedIndex];
             idTipoResultadoAvaliacao = typeResultado.IdTipoResultadoAvaliacao;
         }
        
