@@ -92,15 +92,11 @@ namespace PortalProject.Appli.Helpers
             }
         }
 
-        /// <summary>
-        /// Falls back to SicronizarDefault, which is also an empty string, so the result matches
-        /// PrimeiroAcessoDefault.
-        /// </summary>
         public static string PrimeiroAcesso
         {
             get
             {
-                return AppSettings.GetValueOrDefault(PrimeiroAcessoKey, SicronizarDefault);
+                return AppSettings.GetValueOrDefault(PrimeiroAcessoKey, PrimeiroAcessoDefault);
             }
             set
             {
