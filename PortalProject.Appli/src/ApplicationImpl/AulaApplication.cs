@@ -154,7 +154,6 @@ namespace PortalProject.Appli.ApplicationImpl
             // Unlike the other calls, this method has a single return after the try, so success, a
             // failed status and an exception all leave through it.
             MessageResponse msgResponse = new MessageResponse();
-            var isOnline = CrossConnectivity.Current.IsConnected;
             try
             {
                 var url = URLUtils.UrlServicoPortalAluno;

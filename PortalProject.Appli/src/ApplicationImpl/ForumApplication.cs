@@ -91,8 +91,6 @@ namespace PortalProject.Appli.ApplicationImpl
         {
             MessageResponse mTaskResponse = new MessageResponse();
 
-            bool isOnline = Plugin.Connectivity.CrossConnectivity.Current.IsConnected;
-
             try
             {
                 string apiBaseAddress = URLUtils.UrlServicoPortalAluno;
@@ -147,8 +145,6 @@ namespace PortalProject.Appli.ApplicationImpl
         public MessageResponse InserirTopico(ComentarioRequest comentarioRequest)
         {
             MessageResponse mTaskResponse = new MessageResponse();
-
-            bool isOnline = Plugin.Connectivity.CrossConnectivity.Current.IsConnected;
 
             try
             {

@@ -211,7 +211,6 @@ namespace PortalProject.Appli.ApplicationImpl
         public MessageResponse InserirAnotacao(AnotacaoRequest AnotacaoRequest)
         {
             var response = new MessageResponse();
-            bool onlineCheck = CrossConnectivity.Current.IsConnected;
             try
             {
                 var url = URLUtils.UrlServicoPortalAluno;

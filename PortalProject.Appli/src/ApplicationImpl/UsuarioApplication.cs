@@ -79,7 +79,6 @@ namespace PortalProject.Appli.ApplicationImpl
                 string urlPrincipal = URLUtils.UrlServicoAutenticacao;
                 string metodo = "Autenticar/Autenticar";
                 var _autenticacao = new { Usuario = usuarioByte, Senha = senhaByte, Salt = salt, CodigoMobile = codigoMobile, Versao = 154 };
-                var jsonObj = Newtonsoft.Json.JsonConvert.SerializeObject(_autenticacao);
                 var requestService = new RequestService<UsuarioResponse>();
                 var responseService = requestService.MakePostRequest(urlPrincipal, metodo, _autenticacao, 256000);
 
