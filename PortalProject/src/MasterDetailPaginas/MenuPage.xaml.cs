@@ -115,9 +115,6 @@ namespace PortalProject.Paginas.MasterDetailPaginas {
         }
 
         private void CarregarLista() {
-            // Read but not used below.
-            String myToken = Settings.Token;
-
             //Curso e Periodo
             ICursoPeriodoApplication cursoPeriodoApplication = FactoryApplication.GetInstance().getCursoPeriodoApplication();
             // Assumes a course-period record exists; a null result throws on the next line.
