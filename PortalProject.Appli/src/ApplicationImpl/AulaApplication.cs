@@ -17,7 +17,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using PortalProject.Data;
-using Plugin.Connectivity;
 
 namespace PortalProject.Appli.ApplicationImpl
 {

@@ -6,7 +6,6 @@ using PortalProject.Appli.Utils;
 using PortalProject.Data.Business;
 using PortalProject.Data.BancoDeDados;
 using Newtonsoft.Json;
-using Plugin.Connectivity;
 using System;
 using System.Net;
 using System.Net.Http;

@@ -18,7 +18,6 @@ using PortalProject.Paginas.PlanoEnsinoPaginas;
 using PortalProject.Paginas.UniSolicitacaoPaginas;
 using PortalProject.Paginas.NotificacaoPaginas;
 using PortalProject.Paginas.BibliotecaPaginas;
-using PortalProject.Appli.Helpers;
 using PortalProject.Data.Business;
 using System.Linq;
 using PortalProject.Paginas.ForumPaginas;
